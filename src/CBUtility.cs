@@ -7,7 +7,6 @@ using Holoville.HOTween.Plugins;
 using PriveLio;
 using PriveLio.Diagnostics;
 using PriveLio.Store;
-using PriveLio.Context;
 
 public static class CBUtility
 {

@@ -1151,10 +1151,19 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (!allFields && !((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized)) continue;
+					if (!allFields && !((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && Serializable(f.FieldType))) continue;
 					if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(target, Remap(f.GetValue(source), map));
 				}
+		}
+
+		/// <summary>What Unity serializes: plain values, engine objects, [Serializable] classes, arrays and lists of them.</summary>
+		static bool Serializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)
@@ -1172,7 +1181,7 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(Remap(item, map));
 				return copy;
 			}
-			if (value != null && !(value is string) && value.GetType().IsClass && value.GetType().IsSerializable && !(value is Delegate) && !(value is IEnumerable))
+			if (value != null && !(value is string) && value.GetType().IsClass && Serializable(value.GetType()))
 			{
 				object copy = Activator.CreateInstance(value.GetType());
 				CopyFields(value, copy, map, false);
