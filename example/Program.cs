@@ -1,0 +1,203 @@
+// The host: a console program that does Unity's part for the game's scripts (see ../shared/DESIGN.md).
+// It registers the Unity scenes and the prefabs with the engine stand-in, loads "EmptyScene", runs frames,
+// and reads commands from standard input, one a line. What it prints, the game computed.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public static class Program
+{
+	const float FrameTime = 1f / 60f;
+
+	/// <summary>Prefab name and the game type that the prefab is built from.</summary>
+	static readonly string[,] Prefabs =
+	{
+		{ "MainScene", "MainSceneHandler" }, { "PackageScene", "PackageSceneHandler" }, { "LevelScene", "LevelSceneHandler" },
+		{ "PlayScene", "PlaySceneHandler" }, { "BasicTutorialScene", "BasicTutorialSceneHandler" },
+		{ "EditScene", "EditSceneHandler" }, { "PackageEditScene", "PackageEditSceneHandler" },
+		{ "SettingPopup", "SettingPopupHandler" }, { "StorePopup", "StorePopupHandler" }, { "ClearPopup", "ClearPopupHandler" },
+		{ "HintPopup", "TutorialPopupHandler" }, { "Tutorial3_Popup", "TutorialPopupHandler" }, { "AboutUsPopup", "AboutUsPopupHandler" },
+		{ "SevenDayRewardPopup", "SevenDayRewardPopupHandler" }, { "UnlockPackagePopup", "UnlockPackagePopupHandler" },
+		{ "ExitPopup", "ExitPopupHandler" }, { "ReviewPopup", "ReviewPopupHandler" }, { "DailyPuzzlePopup", "DailyPuzzlePopupHandler" },
+		{ "DailyPuzzleClearPopup", "DailyPuzzleClearPopupHandler" }, { "DailyPuzzlePlayMorePopup", "DailyPuzzlePlayMorePopupHandler" },
+		{ "DotObject", "DotObject" }, { "LineObject", "LineObject" }, { "LineShineEffect", "LineShineEffect" },
+	};
+
+	static readonly Assembly Game = typeof(Engine).Assembly;
+
+	public static int Main(string[] args)
+	{
+		int dataAt = Array.IndexOf(args, "--data");
+		Application.persistentDataPath = Path.GetFullPath(dataAt >= 0 && dataAt + 1 < args.Length ? args[dataAt + 1] : "playerdata");
+		Application.isEditor = args.Contains("--editor");
+		Start();
+		string command;
+		while (!Application.quitRequested && (command = Console.ReadLine()) != null)
+		{
+			try { Run(command.Trim()); }
+			catch (Exception e) { Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message); }
+		}
+		return 0;
+	}
+
+	/// <summary>Registers the scenes and prefabs, loads "EmptyScene" and runs frames until the first view shows.</summary>
+	public static void Start()
+	{
+		Engine.RegisterScene("EmptyScene", () => Create("EmptySceneHandler"));
+		Engine.RegisterScene("Loading", () => Create("LoadingSceneHandler"));
+		Engine.RegisterScene("Play", () => { Create("Director"); Create("UGUIRoot"); });
+		for (int i = 0; i < Prefabs.GetLength(0); i++)
+		{
+			Type type = Game.GetType(Prefabs[i, 1]);
+			if (type != null) Engine.RegisterPrefab(Prefabs[i, 0], type);
+		}
+		Application.LoadLevel("EmptyScene");
+		Wait(1f);
+	}
+
+	static void Create(string typeName)
+	{
+		Type type = Game.GetType(typeName);
+		if (type != null) Engine.Create(type, typeName);
+	}
+
+	static void Wait(float seconds)
+	{
+		for (int i = 0, n = Math.Max(1, (int)Math.Round(seconds / FrameTime)); i < n && !Application.quitRequested; i++)
+			Engine.Frame(FrameTime);
+	}
+
+	public static void Run(string line)
+	{
+		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return;
+		switch (words[0])
+		{
+			case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+			case "press": Press(words[1], words.Skip(2).ToArray()); Wait(FrameTime); break;
+			case "drag": Drag(Point(words[1]), Point(words[2])); break;
+			case "back": Engine.PressKey(KeyCode.Escape); Wait(FrameTime); break;
+			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Wait(FrameTime); break;
+			case "set": Set(words[1], string.Join(" ", words.Skip(2))); Wait(FrameTime); break;
+			case "show": Show(); break;
+			case "quit": Application.Quit(); break;
+			default: Console.WriteLine("unknown command: " + words[0]); break;
+		}
+	}
+
+	#region Views
+
+	/// <summary>The open popup on top, else the current scene.</summary>
+	static UGUIViewController TopView()
+	{
+		return UGUIPopup.openPopups.LastOrDefault() as UGUIViewController ?? UGUIViewController.currentHandler;
+	}
+
+	static List<Component> ActiveComponents(UGUIViewController view)
+	{
+		return view.GetComponentsInChildren<Component>().Where(c => !(c is Transform)).ToList();
+	}
+
+	static void Press(string target, string[] args)
+	{
+		UGUIViewController view = TopView();
+		if (view == null) { Console.WriteLine("no view"); return; }
+		if (view.IsLocked) { Console.WriteLine("locked: " + view.name); return; }
+		string[] parts = target.Split('@');
+		string method = parts[0];
+		int nth = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+		var candidates = new List<Component>();
+		if (parts.Length == 1) candidates.Add(view);
+		candidates.AddRange(ActiveComponents(view));
+		foreach (Component c in candidates)
+		{
+			MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+			if (m == null || --nth > 0) continue;
+			object[] values = m.GetParameters().Select((p, i) => Argument(view, p.ParameterType, args[i])).ToArray();
+			m.Invoke(c, values);
+			return;
+		}
+		Console.WriteLine("no button: " + target);
+	}
+
+	static object Argument(UGUIViewController view, Type type, string word)
+	{
+		if (word.StartsWith("#"))
+		{
+			int n = int.Parse(word.Substring(1));
+			Component c = ActiveComponents(view).Where(type.IsInstanceOfType).ElementAtOrDefault(n - 1);
+			if (c == null) throw new ArgumentException("no " + type.Name + " " + word);
+			return c;
+		}
+		if (type.IsEnum) return Enum.Parse(type, word);
+		return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+	}
+
+	static void Set(string field, string value)
+	{
+		UGUIViewController view = TopView();
+		FieldInfo f = view.GetType().GetField(field);
+		if (f == null) { Console.WriteLine("no field: " + field); return; }
+		f.SetValue(view, Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
+	}
+
+	#endregion
+
+	#region Board
+
+	static int[] Point(string word)
+	{
+		return word.Split(',').Select(int.Parse).ToArray();
+	}
+
+	/// <summary>Touches dot from, drags and releases on dot to, one unit off each centre, through the board's event trigger.</summary>
+	static void Drag(int[] from, int[] to)
+	{
+		PuzzleCtrl puzzle = TopView()?.GetComponentInChildren<PuzzleCtrl>();
+		if (puzzle == null || puzzle.board.dotArray == null) { Console.WriteLine("no board"); return; }
+		Vector2 start = DotOnScreen(puzzle, from), end = DotOnScreen(puzzle, to);
+		var data = new PointerEventData(null) { position = start, pressPosition = start };
+		((IPointerDownHandler)puzzle.eventTrigger).OnPointerDown(data);
+		Wait(FrameTime);
+		const int steps = 4;
+		for (int i = 1; i <= steps; i++)
+		{
+			Vector2 next = Vector2.Lerp(start, end, i / (float)steps);
+			data.delta = next - data.position;
+			data.position = next;
+			((IDragHandler)puzzle.eventTrigger).OnDrag(data);
+			Wait(FrameTime);
+		}
+		((IPointerUpHandler)puzzle.eventTrigger).OnPointerUp(data);
+		Wait(FrameTime);
+	}
+
+	static Vector2 DotOnScreen(PuzzleCtrl puzzle, int[] xy)
+	{
+		Vector3 centre = puzzle.board[xy[0], xy[1]].dotObject.transform.position;
+		return RectTransformUtility.WorldToScreenPoint(puzzle.sceneCamera, centre) + new Vector2(1, 0);
+	}
+
+	#endregion
+
+	static void Show()
+	{
+		UGUIViewController scene = UGUIViewController.currentHandler;
+		Console.WriteLine("scene: " + (scene == null ? Engine.CurrentScene : scene.name));
+		Console.WriteLine("popups: " + string.Join(", ", UGUIPopup.openPopups.Select(p => p.name)));
+		var views = new List<UGUIViewController>();
+		if (scene != null) views.Add(scene);
+		views.AddRange(UGUIPopup.openPopups);
+		foreach (UGUIViewController view in views)
+			foreach (TMPro.TMP_Text label in view.GetComponentsInChildren<TMPro.TMP_Text>())
+				if (!string.IsNullOrEmpty(label.text)) Console.WriteLine(view.name + "/" + label.name + ": " + label.text);
+		PuzzleCtrl puzzle = scene?.GetComponentInChildren<PuzzleCtrl>();
+		if (puzzle != null && puzzle.board.dotArray != null)
+			Console.WriteLine("lines: " + string.Join(" ", puzzle.board.allLineList.Select(l => l.dot1 + "-" + l.dot2)));
+	}
+}
