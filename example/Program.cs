@@ -48,6 +48,13 @@ public static class Program
 	/// <summary>Registers the scenes and prefabs, loads "EmptyScene" and runs frames until the first view shows.</summary>
 	public static void Start()
 	{
+		Register();
+		Application.LoadLevel("EmptyScene");
+		Wait(1f);
+	}
+
+	public static void Register()
+	{
 		Engine.RegisterScene("EmptyScene", () => Create("EmptySceneHandler"));
 		Engine.RegisterScene("Loading", () => Create("LoadingSceneHandler"));
 		Engine.RegisterScene("Play", () => { Create("Director"); Create("UGUIRoot"); });
@@ -56,8 +63,6 @@ public static class Program
 			Type type = Game.GetType(Prefabs[i, 1]);
 			if (type != null) Engine.RegisterPrefab(Prefabs[i, 0], type);
 		}
-		Application.LoadLevel("EmptyScene");
-		Wait(1f);
 	}
 
 	static void Create(string typeName)
