@@ -724,9 +724,14 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action build) { __scenes[name] = build; }
 		public static void RegisterPrefab(string path, Type componentType) { __prefabTypes[path] = componentType; __prefabs.Remove(path); }
 
-		/// <summary>Forgets every object, scene, prefab, pending call and the time: a fresh start of the player.</summary>
+		/// <summary>Forgets every object (they read as destroyed, without messages), scene, prefab, pending call and the time: a fresh start.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); invokes.Clear(); __coroutines.Clear(); __pendingStart.Clear(); __pendingDestroy.Clear();
 			__scenes.Clear(); __prefabTypes.Clear(); __prefabs.Clear(); Input.held.Clear();
 			__pendingScene = null; __pendingOperation = null; CurrentScene = null;
