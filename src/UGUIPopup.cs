@@ -10,7 +10,7 @@ public abstract class UGUIPopup : UGUIViewController
 	/// <summary>
 	/// The open popups in the order they were opened; the last one is on top.
 	/// </summary>
-	public static IReadOnlyList<UGUIPopup> OpenPopupList
+	public static IReadOnlyList<UGUIPopup> openPopups
 	{
 		get { return __openPopupList; }
 	}
