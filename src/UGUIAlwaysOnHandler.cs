@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -59,6 +60,10 @@ public class UGUIAlwaysOnHandler : MonoBehaviour
 
 	void Update()
 	{
-		CurtainAlpha = Mathf.MoveTowards(CurtainAlpha, __targetAlpha, __alphaPerSecond * Time.deltaTime);
+		float step = __alphaPerSecond * Time.deltaTime;
+		if (Math.Abs(__targetAlpha - CurtainAlpha) <= step)
+			CurtainAlpha = __targetAlpha;
+		else
+			CurtainAlpha += (__targetAlpha > CurtainAlpha) ? step : -step;
 	}
 }
