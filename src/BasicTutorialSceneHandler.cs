@@ -16,6 +16,8 @@ using UnityEngine;
 /// </summary>
 public class BasicTutorialSceneHandler : PlaySceneHandler
 {
+	public enum CommanStep { Invalid = -1 }
+
 	/// <summary>
 	/// Objects in objTargetList are scaled in when the tutorial enters step showStep.
 	/// </summary>
@@ -565,9 +567,9 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 		LockImpl(string.Empty);
 		SingletonMonoBehaviour<UGUIRoot>.Instance.alwaysOnHandler.FadeOut(0.5f);
 		yield return new WaitForSeconds(0.5f);
-		LeaveLevel(clearSink: true, swapLevel: true);
+		LeaveLevel(true, true);
 		Data.Level level = DataContainer<Root>.Data.FindLevel(_currentPackageName, 1);
-		LoadLevel(level, clearSink: true, swapLevel: true);
+		LoadLevel(level, true, true);
 		SingletonMonoBehaviour<UGUIRoot>.Instance.alwaysOnHandler.FadeIn(0.5f);
 		ProcessStep(LastStep);
 	}
@@ -629,7 +631,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 		else
 		{
 			LogFinish();
-			EndStageEvent(isCleared: true, 1);
+			EndStageEvent(true, 1);
 		}
 		ClearAll();
 		// -2 marks completion, separate from -1, which means never started.

@@ -74,6 +74,7 @@ public class Board {
         int x = 0;
         int y = 0;
         // allLineList의 모든 아이템의 시작, 도착점의 연결정보를 초기화해준다.
+        foreach (Dot dot in dotArray) dot.connectedLineList.Clear();
         for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++)
         {
             allLineList[randomCreateTime].dot1.connectedLineList.Clear();

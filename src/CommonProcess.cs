@@ -6,7 +6,6 @@ using UnityEngine.Networking;
 using PriveLio;
 using PriveLio.Diagnostics;
 using PriveLio.Store;
-using PriveLio.Context;
 
 
 //===========================================
@@ -38,10 +37,10 @@ public class CommonProcess
         // applies only in that case.
         if (!rich)
         {
-            AdManager.Run(273);
-            if (BMPlatform.isFirstRun)
+            Context.AdManager.Run(273);
+            if (Context.BMPlatform.isFirstRun)
             {
-                AdManager.SkipInterstitial(240f);
+                Context.AdManager.SkipInterstitial(240f);
             }
         }
     }
@@ -63,7 +62,7 @@ public class CommonProcess
         // Mobile platforms run slower by default unless a target is set.
         Application.targetFrameRate = 60;
 
-        Scene.EnableAndroidEscapeEvent = true;
+        SingletonMonoBehaviour<UGUIRoot>.Instance.EnableAndroidEscapeEvent = true;
 
         MainThreadKeeper.Instance.Initialize();
 

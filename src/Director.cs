@@ -118,7 +118,7 @@ public class Director : UGUIDirector<Director>
 
     private void ProcessChangeToFirstScene() 
     {
-        bool visited = false;
+        int visited = -1;
 
         if (!LocalDataCenter.attendance.Visit(out visited))
         {

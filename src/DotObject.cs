@@ -192,7 +192,7 @@ public class DotObject : RecycledPrefab
 		}
 	}
 	
-	public static void ClearAll(bool removeAllItems)
+	public static void ClearAll(bool removeAllItems = false)
 	{
 		PrefabRoot.AbandonAll("DotObject", removeAllItems);
 	}

@@ -2,7 +2,6 @@ using System;
 using PriveLio.Diagnostics;
 
 using PriveLio;
-using PriveLio.Context;
 
 public static class LocalDataCenter
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PriveLio.Context;
 
 using Holoville.HOTween;
 

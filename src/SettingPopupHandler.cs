@@ -1,6 +1,5 @@
 using UnityEngine;
 using Holoville.HOTween;
-using PriveLio.Context;
 
 public class SettingPopupHandler : UGUIPopup
 {
@@ -131,7 +130,7 @@ public class SettingPopupHandler : UGUIPopup
     /// </summary>
     public void HandleOnClickNotification(bool isOn)
     {
-		UGUIDirector<PriveLio.Director>.Instance.ProcessOfLocalPush(isOn);
+		UGUIDirector<Director>.Instance.ProcessOfLocalPush(isOn);
         Data.root.gameOption.record.noti = isOn;
         Data.root.gameOption.SaveContext();
         this.Set();

@@ -91,7 +91,7 @@ public class SevenDayRewardPopupHandler : UGUIPopup
 		CBUtility.Gain(itemKey, itemCount);
 		// Stores the 0-based day index that was just claimed.
 		PlayerPrefsHelper.intValue["key.att.push"] = today;
-		UGUIDirector<Director>.Instance.ProcessOfLocalPush(isOpen: true);
+		UGUIDirector<Director>.Instance.ProcessOfLocalPush(register: true);
 	}
 
 	[ContextMenu("Test")]

@@ -1046,7 +1046,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A blank stand-in for what the scene asset linked. A game component already above the owner is
-		/// linked back; fields named alike (objDot, rtfmDot, dot) share one child object.
+		/// linked back; fields named alike (objDot, rtfmDot, dot) share one child object; a linked
+		/// object carries a blank Image, as the UI objects of the scenes do.
 		/// </summary>
 		static Object Placeholder(Type t, Component owner, string fieldName, int depth)
 		{
@@ -1066,7 +1067,11 @@ namespace UnityEngine
 				child = new GameObject(childName).transform;
 				child.SetParent(owner.transform, false);
 			}
-			if (t == typeof(GameObject)) return child.gameObject;
+			if (t == typeof(GameObject))
+			{
+				if (child.gameObject.GetComponent<UI.Graphic>() == null) child.gameObject.AddComponent<UI.Image>();
+				return child.gameObject;
+			}
 			Component existing = child.gameObject.GetComponent(t);
 			if (existing != null) return existing;
 			Component added = child.gameObject.AddComponent(t);

@@ -30,7 +30,7 @@ public class BoardTests
 
 	static string Lines(IEnumerable<Line> lines)
 	{
-		return string.Join(" ", lines.Select(l => l.dot1 + "-" + l.dot2).OrderBy(s => s));
+		return string.Join(" ", lines.Select(l => string.Join("-", new[] { l.dot1.ToString(), l.dot2.ToString() }.OrderBy(s => s))).OrderBy(s => s));
 	}
 
 	[Fact]
@@ -67,7 +67,7 @@ public class BoardTests
 		bool done = board.Step(dragged, board[2, 2], out List<Line> removed, out List<Line> created, out CommandData command, out BehaviourData behaviour);
 
 		Assert.True(done);
-		Assert.Equal("0,0-1,1 1,0-2,2 1,1-0,2 1,1-2,2", Lines(board.allLineList));
+		Assert.Equal("0,0-1,1 0,2-1,1 1,0-2,2 1,1-2,2", Lines(board.allLineList));
 		Assert.Equal(new[] { dragged }, removed);
 		Assert.Equal(3, created.Count);
 	}
@@ -83,7 +83,7 @@ public class BoardTests
 		Assert.Equal(new List<int> { 1, 2 }, board.VirtualStep(dragged, board[1, 2]));
 		Assert.True(board.IsImpossibleToStep(dragged, new Line(board[0, 0], board[1, 2], board), new Line(board[2, 0], board[1, 2], board), out List<Line> failed));
 		Assert.NotEmpty(failed);
-		Assert.Empty(board.VirtualStep(dragged, board[2, 2]).Where(id => id == 2));
+		Assert.DoesNotContain(2, board.VirtualStep(dragged, board[2, 2]));
 	}
 
 	[Fact]

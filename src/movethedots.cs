@@ -1,0 +1,6 @@
+/// <summary>
+/// The game's own namespace, imported by PackageWidgetHandler.cs; nothing the scripts use lives in it.
+/// </summary>
+namespace movethedots
+{
+}
