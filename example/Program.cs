@@ -40,7 +40,12 @@ public static class Program
 		while (!Application.quitRequested && (command = Console.ReadLine()) != null)
 		{
 			try { Run(command.Trim()); }
-			catch (Exception e) { Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message); }
+			catch (Exception e)
+			{
+				Exception inner = e is TargetInvocationException ? e.InnerException : e;
+				Console.WriteLine("error: " + inner.Message);
+				Debug.LogException(inner);
+			}
 		}
 		return 0;
 	}

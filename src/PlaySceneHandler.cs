@@ -145,6 +145,7 @@ public partial class PlaySceneHandler : UGUIScene {
         int levelIndex = 0;
         switch (gameMode) {
             case GameMode.MODE_NORMAL:
+            case GameMode.BASIC_TUTORIAL:
                 levelIndex = int.Parse(enterParameter["level"].ToString());
                 level = DataContainer<Root>.Data.FindLevel(_currentPackageName, levelIndex);
                 break;

@@ -273,13 +273,20 @@ namespace UnityEngine
 		}
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+		/// <summary>Without includeInactive, objects that are off, or under an object off below this one, are left out.</summary>
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var result = new List<T>();
 			foreach (GameObject go in Engine.Tree(this))
-				if (includeInactive || go.activeInHierarchy)
+				if (includeInactive || ActiveUpTo(go, this))
 					result.AddRange(go.components.OfType<T>());
 			return result.ToArray();
+		}
+		static bool ActiveUpTo(GameObject go, GameObject top)
+		{
+			for (; go != top; go = go.transform.parent.gameObject)
+				if (!go.activeSelf) return false;
+			return top.activeSelf;
 		}
 		public T GetComponentInParent<T>()
 		{
@@ -1179,10 +1186,11 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
-			if (value is Array array && !array.GetType().GetElementType().IsValueType)
+			if (value is Array array)
 			{
 				Array copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+				if (!array.GetType().GetElementType().IsValueType)
+					for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
 				return copy;
 			}
 			if (value is IList list && value.GetType().IsGenericType && !value.GetType().GetGenericArguments()[0].IsValueType)
