@@ -14,21 +14,40 @@ public static class Program
 {
 	const float FrameTime = 1f / 60f;
 
-	/// <summary>Prefab name and the game type that the prefab is built from.</summary>
-	static readonly string[,] Prefabs =
-	{
-		{ "MainScene", "MainSceneHandler" }, { "PackageScene", "PackageSceneHandler" }, { "LevelScene", "LevelSceneHandler" },
-		{ "PlayScene", "PlaySceneHandler" }, { "BasicTutorialScene", "BasicTutorialSceneHandler" },
-		{ "EditScene", "EditSceneHandler" }, { "PackageEditScene", "PackageEditSceneHandler" },
-		{ "SettingPopup", "SettingPopupHandler" }, { "StorePopup", "StorePopupHandler" }, { "ClearPopup", "ClearPopupHandler" },
-		{ "HintPopup", "TutorialPopupHandler" }, { "Tutorial3_Popup", "TutorialPopupHandler" }, { "AboutUsPopup", "AboutUsPopupHandler" },
-		{ "SevenDayRewardPopup", "SevenDayRewardPopupHandler" }, { "UnlockPackagePopup", "UnlockPackagePopupHandler" },
-		{ "ExitPopup", "ExitPopupHandler" }, { "ReviewPopup", "ReviewPopupHandler" }, { "DailyPuzzlePopup", "DailyPuzzlePopupHandler" },
-		{ "DailyPuzzleClearPopup", "DailyPuzzleClearPopupHandler" }, { "DailyPuzzlePlayMorePopup", "DailyPuzzlePlayMorePopupHandler" },
-		{ "DotObject", "DotObject" }, { "LineObject", "LineObject" }, { "LineShineEffect", "LineShineEffect" },
-	};
+	const string Prototype = "infiniteScroll.itemPrototype";
 
-	static readonly Assembly Game = typeof(Engine).Assembly;
+	/// <summary>
+	/// Prefab name, the game type it is built from, and the types that its scroll lists hold in the scene
+	/// asset (field paths from the component).
+	/// </summary>
+	static readonly (string name, Type type, (string, Type)[] links)[] Prefabs =
+	{
+		("MainScene", typeof(MainSceneHandler), null),
+		("PackageScene", typeof(PackageSceneHandler), new[] { ("scrollRoot." + Prototype, typeof(PackagePageHandler)),
+			("scrollRoot." + Prototype + ".scrollRect", typeof(SnapScrollRect)), ("scrollRoot." + Prototype + ".scrollRect.infiniteScroll", typeof(InfiniteScroll)),
+			("scrollRoot." + Prototype + ".scrollRect." + Prototype, typeof(PackageWidgetHandler)) }),
+		("LevelScene", typeof(LevelSceneHandler), new[] { ("scrollRoot." + Prototype, typeof(LevelPageHandler)) }),
+		("PlayScene", typeof(PlaySceneHandler), null),
+		("BasicTutorialScene", typeof(BasicTutorialSceneHandler), null),
+		("EditScene", typeof(EditSceneHandler), null),
+		("PackageEditScene", typeof(PackageEditSceneHandler), new[] { ("scrollRootSrc." + Prototype, typeof(PackageEditContainer)), ("scrollRootDst." + Prototype, typeof(PackageEditContainer)) }),
+		("SettingPopup", typeof(SettingPopupHandler), null),
+		("StorePopup", typeof(StorePopupHandler), new[] { ("scrollRoot." + Prototype, typeof(StoreItemHandler)) }),
+		("ClearPopup", typeof(ClearPopupHandler), null),
+		("HintPopup", typeof(TutorialPopupHandler), null),
+		("Tutorial3_Popup", typeof(TutorialPopupHandler), null),
+		("AboutUsPopup", typeof(AboutUsPopupHandler), new[] { ("scroll.itemPrototype", typeof(ClearPuzzleContainer)), ("scrollRoot." + Prototype, typeof(ClearPuzzleContainer)) }),
+		("SevenDayRewardPopup", typeof(SevenDayRewardPopupHandler), null),
+		("UnlockPackagePopup", typeof(UnlockPackagePopupHandler), null),
+		("ExitPopup", typeof(ExitPopupHandler), null),
+		("ReviewPopup", typeof(ReviewPopupHandler), null),
+		("DailyPuzzlePopup", typeof(DailyPuzzlePopupHandler), null),
+		("DailyPuzzleClearPopup", typeof(DailyPuzzleClearPopupHandler), null),
+		("DailyPuzzlePlayMorePopup", typeof(DailyPuzzlePlayMorePopupHandler), null),
+		("DotObject", typeof(DotObject), null),
+		("LineObject", typeof(LineObject), null),
+		("LineShineEffect", typeof(LineShineEffect), null),
+	};
 
 	public static int Main(string[] args)
 	{
@@ -60,20 +79,18 @@ public static class Program
 
 	public static void Register()
 	{
-		Engine.RegisterScene("EmptyScene", () => Create("EmptySceneHandler"));
-		Engine.RegisterScene("Loading", () => Create("LoadingSceneHandler"));
-		Engine.RegisterScene("Play", () => { Create("Director"); Create("UGUIRoot"); });
-		for (int i = 0; i < Prefabs.GetLength(0); i++)
+		Engine.RegisterScene("EmptyScene", () => Engine.Create(typeof(EmptySceneHandler), "EmptySceneHandler"));
+		Engine.RegisterScene("Loading", () => Engine.Create(typeof(LoadingSceneHandler), "LoadingSceneHandler"));
+		Engine.RegisterScene("Play", () =>
 		{
-			Type type = Game.GetType(Prefabs[i, 1]);
-			if (type != null) Engine.RegisterPrefab(Prefabs[i, 0], type);
-		}
-	}
-
-	static void Create(string typeName)
-	{
-		Type type = Game.GetType(typeName);
-		if (type != null) Engine.Create(type, typeName);
+			Engine.Create(typeof(Director), "Director");
+			// The UI root is a screen-space canvas: screen-sized, centred on the screen.
+			var root = (RectTransform)Engine.Create(typeof(UGUIRoot), "UGUIRoot").transform;
+			root.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+			root.position = root.sizeDelta / 2f;
+		});
+		foreach (var prefab in Prefabs)
+			Engine.RegisterPrefab(prefab.name, prefab.type, prefab.links ?? new (string, Type)[0]);
 	}
 
 	static void Wait(float seconds)
@@ -204,10 +221,39 @@ public static class Program
 		if (scene != null) views.Add(scene);
 		views.AddRange(UGUIPopup.openPopups);
 		foreach (UGUIViewController view in views)
-			foreach (TMPro.TMP_Text label in view.GetComponentsInChildren<TMPro.TMP_Text>())
-				if (!string.IsNullOrEmpty(label.text)) Console.WriteLine(view.name + "/" + label.name + ": " + label.text);
+			foreach (Component c in ActiveComponents(view).Where(OnScreen))
+			{
+				if (c is TMPro.TMP_Text label && !string.IsNullOrEmpty(label.text))
+					Console.WriteLine(view.name + "/" + label.name + ": " + label.text);
+				string marks = Marks(c);
+				if (marks.Length > 0) Console.WriteLine(view.name + "/" + c.name + " shows " + marks);
+			}
 		PuzzleCtrl puzzle = scene?.GetComponentInChildren<PuzzleCtrl>();
 		if (puzzle != null && puzzle.board.dotArray != null)
 			Console.WriteLine("lines: " + string.Join(" ", puzzle.board.allLineList.Select(l => l.dot1 + "-" + l.dot2)));
+	}
+
+	/// <summary>What lies off the screen, such as the other pages of a scroll, is not shown.</summary>
+	static bool OnScreen(Component c)
+	{
+		Vector3 p = c.transform.position;
+		return p.x > -1 && p.x < UnityEngine.Screen.width + 1 && p.y > -1 && p.y < UnityEngine.Screen.height + 1;
+	}
+
+	/// <summary>The objects of a game component's fields that the game switches on and off and that are on now.</summary>
+	static string Marks(Component c)
+	{
+		string space = c.GetType().Namespace ?? "";
+		if (c is RecycledPrefab || space.StartsWith("UnityEngine") || space == "TMPro") return "";
+		var names = new List<string>();
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			object value = f.GetValue(c);
+			var objects = value is GameObject go ? new[] { go } : value as GameObject[] ?? new GameObject[0];
+			for (int i = 0; i < objects.Length; i++)
+				if (objects[i] != null && objects[i].activeInHierarchy && Engine.IsSwitch(objects[i]))
+					names.Add(value is GameObject ? f.Name : f.Name + "[" + i + "]");
+		}
+		return string.Join(", ", names);
 	}
 }

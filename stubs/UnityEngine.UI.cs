@@ -153,7 +153,7 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IInitializePotentialDragHandler
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
-		public RectTransform content;
+		[SceneLinked] public RectTransform content;
 		public RectTransform viewport;
 		public bool horizontal = true;
 		public bool vertical = true;
@@ -190,7 +190,7 @@ namespace UnityEngine.UI
 
 		internal void Layout()
 		{
-			List<RectTransform> items = transform.children.Where(c => c.gameObject.activeSelf).Cast<RectTransform>().ToList();
+			List<RectTransform> items = transform.children.Where(c => c.gameObject.__activeSelf).Cast<RectTransform>().ToList();
 			if (items.Count == 0) return;
 			int columns = Math.Max(1, Math.Min(constraintCount, items.Count));
 			int rows = (items.Count + columns - 1) / columns;

@@ -158,9 +158,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { internal Type type; public RequireComponent(Type type) { this.type = type; } }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+	/// <summary>Not Unity's: marks an engine field that every scene links, so a prefab's placeholder fills it.</summary>
+	[AttributeUsage(AttributeTargets.Field)] internal class SceneLinkedAttribute : Attribute { }
 
 	#endregion
 
@@ -217,7 +219,7 @@ namespace UnityEngine
 		internal readonly RectTransform rectTransform;
 		internal bool asset;
 		internal bool keepOnLoad;
-		private bool __activeSelf = true;
+		internal bool __activeSelf = true;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -234,7 +236,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; }
 		public int layer { get; set; }
-		public bool activeSelf { get { return __activeSelf; } }
+		/// <summary>Set once game code reads or sets activeSelf: the object shows a state (Engine.IsSwitch).</summary>
+		internal bool isSwitch;
+		public bool activeSelf { get { isSwitch = true; return __activeSelf; } }
 		public bool activeInHierarchy
 		{
 			get
@@ -247,6 +251,7 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
+			isSwitch = true;
 			if (__activeSelf == value) return;
 			List<MonoBehaviour> tree = Engine.Behaviours(this);
 			__activeSelf = value;
@@ -285,8 +290,8 @@ namespace UnityEngine
 		static bool ActiveUpTo(GameObject go, GameObject top)
 		{
 			for (; go != top; go = go.transform.parent.gameObject)
-				if (!go.activeSelf) return false;
-			return top.activeSelf;
+				if (!go.__activeSelf) return false;
+			return top.__activeSelf;
 		}
 		public T GetComponentInParent<T>()
 		{
@@ -715,6 +720,8 @@ namespace UnityEngine
 		static readonly List<Object> __pendingDestroy = new List<Object>();
 		static readonly Dictionary<string, Action> __scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<string, Type> __prefabTypes = new Dictionary<string, Type>();
+		static readonly Dictionary<string, (string, Type)[]> __prefabLinks = new Dictionary<string, (string, Type)[]>();
+		static Dictionary<string, Type> __links;
 		static readonly Dictionary<string, GameObject> __prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<(Type, string), MethodInfo> __methods = new Dictionary<(Type, string), MethodInfo>();
 		static string __pendingScene;
@@ -729,7 +736,19 @@ namespace UnityEngine
 		public static string CurrentScene { get; private set; }
 
 		public static void RegisterScene(string name, Action build) { __scenes[name] = build; }
-		public static void RegisterPrefab(string path, Type componentType) { __prefabTypes[path] = componentType; __prefabs.Remove(path); }
+		/// <summary>Whether the game switches the object on and off, so that its being on shows a state.</summary>
+		public static bool IsSwitch(GameObject go) { return go.isSwitch; }
+		/// <summary>
+		/// The prefab at path is built from the component type. links name, by field path from the component
+		/// (such as "scrollRoot.infiniteScroll.itemPrototype"), the type a field of an abstract type holds in the
+		/// scene asset.
+		/// </summary>
+		public static void RegisterPrefab(string path, Type componentType, params (string field, Type type)[] links)
+		{
+			__prefabTypes[path] = componentType;
+			__prefabLinks[path] = links;
+			__prefabs.Remove(path);
+		}
 
 		/// <summary>Forgets every object (they read as destroyed, without messages), scene, prefab, pending call and the time: a fresh start.</summary>
 		public static void Reset()
@@ -740,7 +759,7 @@ namespace UnityEngine
 				foreach (Component c in go.components) c.destroyed = true;
 			}
 			objects.Clear(); invokes.Clear(); __coroutines.Clear(); __pendingStart.Clear(); __pendingDestroy.Clear();
-			__scenes.Clear(); __prefabTypes.Clear(); __prefabs.Clear(); Input.held.Clear();
+			__scenes.Clear(); __prefabTypes.Clear(); __prefabLinks.Clear(); __prefabs.Clear(); Input.held.Clear();
 			__pendingScene = null; __pendingOperation = null; CurrentScene = null;
 			Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
 			Random.rng = new System.Random(0);
@@ -992,7 +1011,7 @@ namespace UnityEngine
 			if (__prefabs.TryGetValue(path, out GameObject prefab)) return prefab;
 			if (!__prefabTypes.TryGetValue(path, out Type type)) return null;
 			buildingAsset++;
-			try { prefab = Build(type, path); }
+			try { prefab = Build(type, path, __prefabLinks[path]); }
 			finally { buildingAsset--; }
 			return __prefabs[path] = prefab;
 		}
@@ -1003,49 +1022,55 @@ namespace UnityEngine
 		/// </summary>
 		public static GameObject Create(Type componentType, string name)
 		{
-			GameObject go = Build(componentType, name);
+			GameObject go = Build(componentType, name, new (string, Type)[0]);
 			Refresh(Behaviours(go));
 			return go;
 		}
 
-		static GameObject Build(Type componentType, string name)
+		static GameObject Build(Type componentType, string name, (string field, Type type)[] links)
 		{
 			suspended++;
+			__links = links.ToDictionary(l => l.field, l => l.type);
 			try
 			{
 				var go = new GameObject(name);
-				Fill(go.AddComponent(componentType), 0);
+				Fill(go.AddComponent(componentType), "", 0);
 				return go;
 			}
-			finally { suspended--; }
+			finally { suspended--; __links = null; }
 		}
 
+		/// <summary>The game's serialized fields, and the engine's own fields that a scene always links.</summary>
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
-			for (Type t = type; t != null && t.Namespace?.StartsWith("UnityEngine") != true && t.Namespace != "TMPro"; t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				bool engine = t.Namespace?.StartsWith("UnityEngine") == true || t.Namespace == "TMPro";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
+						&& (!engine || f.IsDefined(typeof(SceneLinkedAttribute), false)))
 						yield return f;
+			}
 		}
 
-		static void Fill(Component owner, int depth)
+		static void Fill(Component owner, string path, int depth)
 		{
 			foreach (FieldInfo f in SerializedFields(owner.GetType()))
 			{
 				if (f.GetValue(owner) != null) continue;
 				Type t = f.FieldType;
 				if (typeof(Object).IsAssignableFrom(t))
-					f.SetValue(owner, Placeholder(t, owner, f.Name, depth));
+					f.SetValue(owner, Placeholder(t, owner, f.Name, path + f.Name, depth));
 				else if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
 				{
 					Array array = Array.CreateInstance(t.GetElementType(), PlaceholderArrayLength);
-					for (int i = 0; i < array.Length; i++) array.SetValue(Placeholder(t.GetElementType(), owner, f.Name + i, depth), i);
+					for (int i = 0; i < array.Length; i++) array.SetValue(Placeholder(t.GetElementType(), owner, f.Name + i, path + f.Name, depth), i);
 					f.SetValue(owner, array);
 				}
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(t.GetGenericArguments()[0]))
 				{
 					var list = (IList)Activator.CreateInstance(t);
-					for (int i = 0; i < PlaceholderArrayLength; i++) list.Add(Placeholder(t.GetGenericArguments()[0], owner, f.Name + i, depth));
+					for (int i = 0; i < PlaceholderArrayLength; i++) list.Add(Placeholder(t.GetGenericArguments()[0], owner, f.Name + i, path + f.Name, depth));
 					f.SetValue(owner, list);
 				}
 			}
@@ -1053,19 +1078,24 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A blank stand-in for what the scene asset linked. A game component already above the owner is
-		/// linked back; fields named alike (objDot, rtfmDot, dot) share one child object; a linked
-		/// object carries a blank Image, as the UI objects of the scenes do.
+		/// linked back, unless the host named the field's type; fields named alike (objDot, rtfmDot, dot) share one child object; a linked
+		/// object carries a blank Image, as the UI objects of the scenes do. A component that requires the
+		/// owner's type sits on the owner's object.
 		/// </summary>
-		static Object Placeholder(Type t, Component owner, string fieldName, int depth)
+		static Object Placeholder(Type t, Component owner, string fieldName, string path, int depth)
 		{
+			bool isLinked = __links.TryGetValue(path, out Type linked);
+			if (isLinked) t = linked;
 			if (t.IsAbstract || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return (Object)Activator.CreateInstance(t);
 			bool game = typeof(MonoBehaviour).IsAssignableFrom(t) && t.Namespace?.StartsWith("UnityEngine") != true && t.Namespace != "TMPro";
 			if (game)
 			{
-				Component above = ComponentAbove(owner.gameObject, t);
+				if (t.GetCustomAttributes<RequireComponent>().Any(r => r.type.IsInstanceOfType(owner)))
+					return owner.gameObject.GetComponent(t) ?? Filled(owner.gameObject.AddComponent(t), path, depth);
+				Component above = isLinked ? null : ComponentAbove(owner.gameObject, t);
 				if (above != null) return above;
-				if (depth >= 4) return null;
+				if (depth >= 8) return null;
 			}
 			string childName = BaseName(fieldName);
 			Transform child = owner.transform.children.FirstOrDefault(c => string.Equals(c.name, childName, StringComparison.OrdinalIgnoreCase));
@@ -1082,7 +1112,12 @@ namespace UnityEngine
 			Component existing = child.gameObject.GetComponent(t);
 			if (existing != null) return existing;
 			Component added = child.gameObject.AddComponent(t);
-			if (game) Fill(added, depth + 1);
+			return game ? Filled(added, path, depth) : added;
+		}
+
+		static Component Filled(Component added, string path, int depth)
+		{
+			Fill(added, path + ".", depth + 1);
 			return added;
 		}
 
@@ -1137,7 +1172,8 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
 		{
 			var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
-			go.SetActive(source.activeSelf);
+			go.__activeSelf = source.__activeSelf;
+			go.isSwitch = source.isSwitch;
 			map[source] = go;
 			RectTransform s = source.rectTransform, d = go.rectTransform;
 			map[s] = d;
