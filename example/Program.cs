@@ -91,6 +91,8 @@ public static class Program
 		});
 		foreach (var prefab in Prefabs)
 			Engine.RegisterPrefab(prefab.name, prefab.type, prefab.links ?? new (string, Type)[0]);
+		// Scene-asset data: the store list's item limit, which the popup's first build reads before setting it.
+		Resources.Load<StorePopupHandler>("StorePopup").scrollRoot.infiniteScroll.limited.max = 5;
 	}
 
 	static void Wait(float seconds)
@@ -109,6 +111,8 @@ public static class Program
 			case "press": Press(words[1], words.Skip(2).ToArray()); Wait(FrameTime); break;
 			case "drag": Drag(Point(words[1]), Point(words[2])); break;
 			case "back": Engine.PressKey(KeyCode.Escape); Wait(FrameTime); break;
+			case "pause": Engine.Broadcast("OnApplicationPause", true); Wait(FrameTime); break;
+			case "resume": Engine.Broadcast("OnApplicationPause", false); Wait(FrameTime); break;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Wait(FrameTime); break;
 			case "set": Set(words[1], string.Join(" ", words.Skip(2))); Wait(FrameTime); break;
 			case "show": Show(); break;
@@ -227,10 +231,18 @@ public static class Program
 					Console.WriteLine(view.name + "/" + label.name + ": " + label.text);
 				string marks = Marks(c);
 				if (marks.Length > 0) Console.WriteLine(view.name + "/" + c.name + " shows " + marks);
+				// A popup's boards, such as the previews of cleared levels.
+				if (c is PuzzleCtrl board && view is UGUIPopup && board.board.dotArray != null)
+					Console.WriteLine(view.name + "/" + c.name + " lines: " + Lines(board));
 			}
 		PuzzleCtrl puzzle = scene?.GetComponentInChildren<PuzzleCtrl>();
 		if (puzzle != null && puzzle.board.dotArray != null)
-			Console.WriteLine("lines: " + string.Join(" ", puzzle.board.allLineList.Select(l => l.dot1 + "-" + l.dot2)));
+			Console.WriteLine("lines: " + Lines(puzzle));
+	}
+
+	static string Lines(PuzzleCtrl puzzle)
+	{
+		return string.Join(" ", puzzle.board.allLineList.Select(l => l.dot1 + "-" + l.dot2));
 	}
 
 	/// <summary>What lies off the screen, such as the other pages of a scroll, is not shown.</summary>
