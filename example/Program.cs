@@ -49,6 +49,13 @@ public static class Program
 		("LineShineEffect", typeof(LineShineEffect), null),
 	};
 
+	/// <summary>Prefab name, field path from the component, and the number the scene asset sets there.</summary>
+	static readonly (string name, string field, object value)[] Values =
+	{
+		("PackageEditScene", "scrollRootSrc." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_1),
+		("PackageEditScene", "scrollRootDst." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_2),
+	};
+
 	public static int Main(string[] args)
 	{
 		int dataAt = Array.IndexOf(args, "--data");
@@ -91,6 +98,8 @@ public static class Program
 		});
 		foreach (var prefab in Prefabs)
 			Engine.RegisterPrefab(prefab.name, prefab.type, prefab.links ?? new (string, Type)[0]);
+		foreach (var value in Values)
+			Engine.RegisterPrefabValue(value.name, value.field, value.value);
 	}
 
 	static void Wait(float seconds)
@@ -109,7 +118,11 @@ public static class Program
 			case "press": Press(words[1], words.Skip(2).ToArray()); Wait(FrameTime); break;
 			case "drag": Drag(Point(words[1]), Point(words[2])); break;
 			case "back": Engine.PressKey(KeyCode.Escape); Wait(FrameTime); break;
-			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Wait(FrameTime); break;
+			case "key":
+				// key NAME COMMAND: the command runs while the key is held (a click with Shift held).
+				Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+				if (words.Length > 2) Run(string.Join(" ", words.Skip(2))); else Wait(FrameTime);
+				break;
 			case "set": Set(words[1], string.Join(" ", words.Skip(2))); Wait(FrameTime); break;
 			case "show": Show(); break;
 			case "quit": Application.Quit(); break;

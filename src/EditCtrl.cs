@@ -116,6 +116,7 @@ public class EditCtrl : PuzzleCtrl
         behaviourList.Clear();
 
         board.LoadLevel(level);
+        board.FindDotLinkLine();
         // Only dots are built here. Lines come in PostProcessOfLoadLevel, after the scene forces a
         // canvas update.
         CreateDotObject(board.dotArray);
@@ -313,7 +314,7 @@ public class EditCtrl : PuzzleCtrl
                 int y1 = board.height;
 
                 // reNewIndex stays 0 when no dot is free. The break only leaves the inner loop, so
-                // the reNewIndex == 0 test keeps the first hit.
+                // the reNewIndex == 0 test keeps the first hit (a free dot 0 is passed over for a later one).
                 int reNewIndex = 0;
                 
                 for(int l = 0 ; l < x1 ; l++)
@@ -323,7 +324,7 @@ public class EditCtrl : PuzzleCtrl
                         int pos = board.dotArray[l , k].connectedLineList.Count;
                         if(pos == 0 && reNewIndex == 0)
                         {
-                            reNewIndex = l * y1 + x1 ;
+                            reNewIndex = l * x1 + k;
 
                             break;
                         }

@@ -722,6 +722,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> __prefabTypes = new Dictionary<string, Type>();
 		static readonly Dictionary<string, (string, Type)[]> __prefabLinks = new Dictionary<string, (string, Type)[]>();
 		static Dictionary<string, Type> __links;
+		static readonly Dictionary<string, Dictionary<string, object>> __prefabValues = new Dictionary<string, Dictionary<string, object>>();
+		static Dictionary<string, object> __values;
 		static readonly Dictionary<string, GameObject> __prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<(Type, string), MethodInfo> __methods = new Dictionary<(Type, string), MethodInfo>();
 		static string __pendingScene;
@@ -750,6 +752,14 @@ namespace UnityEngine
 			__prefabs.Remove(path);
 		}
 
+		/// <summary>A number or word the scene asset sets on the prefab at path, by field path from the component.</summary>
+		public static void RegisterPrefabValue(string path, string field, object value)
+		{
+			if (!__prefabValues.ContainsKey(path)) __prefabValues[path] = new Dictionary<string, object>();
+			__prefabValues[path][field] = value;
+			__prefabs.Remove(path);
+		}
+
 		/// <summary>Forgets every object (they read as destroyed, without messages), scene, prefab, pending call and the time: a fresh start.</summary>
 		public static void Reset()
 		{
@@ -759,7 +769,7 @@ namespace UnityEngine
 				foreach (Component c in go.components) c.destroyed = true;
 			}
 			objects.Clear(); invokes.Clear(); __coroutines.Clear(); __pendingStart.Clear(); __pendingDestroy.Clear();
-			__scenes.Clear(); __prefabTypes.Clear(); __prefabLinks.Clear(); __prefabs.Clear(); Input.held.Clear();
+			__scenes.Clear(); __prefabTypes.Clear(); __prefabLinks.Clear(); __prefabValues.Clear(); __prefabs.Clear(); Input.held.Clear();
 			__pendingScene = null; __pendingOperation = null; CurrentScene = null;
 			Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
 			Random.rng = new System.Random(0);
@@ -1011,8 +1021,9 @@ namespace UnityEngine
 			if (__prefabs.TryGetValue(path, out GameObject prefab)) return prefab;
 			if (!__prefabTypes.TryGetValue(path, out Type type)) return null;
 			buildingAsset++;
+			__prefabValues.TryGetValue(path, out __values);
 			try { prefab = Build(type, path, __prefabLinks[path]); }
-			finally { buildingAsset--; }
+			finally { buildingAsset--; __values = null; }
 			return __prefabs[path] = prefab;
 		}
 
@@ -1057,6 +1068,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(owner.GetType()))
 			{
+				if (__values != null && __values.TryGetValue(path + f.Name, out object value)) f.SetValue(owner, value);
 				if (f.GetValue(owner) != null) continue;
 				Type t = f.FieldType;
 				if (typeof(Object).IsAssignableFrom(t))
