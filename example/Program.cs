@@ -250,9 +250,9 @@ public static class Program
 		{
 			object value = f.GetValue(c);
 			var objects = value is GameObject go ? new[] { go } : value as GameObject[] ?? new GameObject[0];
-			for (int i = 0; i < objects.Length; i++)
-				if (objects[i] != null && objects[i].activeInHierarchy && Engine.IsSwitch(objects[i]))
-					names.Add(value is GameObject ? f.Name : f.Name + "[" + i + "]");
+			List<int> on = Enumerable.Range(0, objects.Length).Where(i => objects[i] != null && objects[i].activeInHierarchy && Engine.IsSwitch(objects[i])).ToList();
+			if (on.Count > 0)
+				names.Add(value is GameObject ? f.Name : f.Name + "[" + (on.Count > 1 && on.Last() - on[0] == on.Count - 1 ? on[0] + "-" + on.Last() : string.Join(",", on)) + "]");
 		}
 		return string.Join(", ", names);
 	}

@@ -1156,7 +1156,7 @@ public class PuzzleCtrl : MonoBehaviour
             // The dist > 0 test skips a pointer that sits exactly on a dot's cached position. min
             // is never updated inside the loop, so the last dot in array order within the limit
             // wins, not the nearest one.
-            if (dist > 0 && dist < min && dist < limit)
+            if (dist > 0 && dist < min && dist < limit && GameConfiguration.allowDragLine && dot.connectedLineList.TrueForAll(GameConfiguration.IsMatchAllowedLine))
             {
                 //Pick Dot Value Setting
                 isDraggingLine = true;
@@ -1276,7 +1276,7 @@ public class PuzzleCtrl : MonoBehaviour
             // Every dot within the limit raises the move counters, so one release near several
             // dots can count more than one move. FixedMovDot ends as the last match in array
             // order.
-            if (dist > 0 && dist < min && dist < limit)
+            if (dist > 0 && dist < min && dist < limit && dot.dotObject.allowSearchCursorTarget)
             {
                 isFindDot = true;
 
