@@ -249,7 +249,7 @@ public static class Program
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			object value = f.GetValue(c);
-			var objects = value is GameObject go ? new[] { go } : value as GameObject[] ?? new GameObject[0];
+			GameObject[] objects = value is GameObject go ? new[] { go } : (value as IEnumerable<GameObject>)?.ToArray() ?? new GameObject[0];
 			List<int> on = Enumerable.Range(0, objects.Length).Where(i => objects[i] != null && objects[i].activeInHierarchy && Engine.IsSwitch(objects[i])).ToList();
 			if (on.Count > 0)
 				names.Add(value is GameObject ? f.Name : f.Name + "[" + (on.Count > 1 && on.Last() - on[0] == on.Count - 1 ? on[0] + "-" + on.Last() : string.Join(",", on)) + "]");

@@ -1057,7 +1057,8 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(owner.GetType()))
 			{
-				if (f.GetValue(owner) != null) continue;
+				// A list of objects the scene asset names replaces the script's empty one.
+				if (f.GetValue(owner) != null && !(f.GetValue(owner) is List<GameObject> objects && objects.Count == 0)) continue;
 				Type t = f.FieldType;
 				if (typeof(Object).IsAssignableFrom(t))
 					f.SetValue(owner, Placeholder(t, owner, f.Name, path + f.Name, depth));
