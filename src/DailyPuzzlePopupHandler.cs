@@ -1,6 +1,4 @@
-using System;
 using TMPro;
-using UnityEngine;
 
 /// <summary>
 /// "DailyPuzzlePopup": one row per difficulty of the data's daily-puzzle conditions, locked until
@@ -61,12 +59,12 @@ public class DailyPuzzlePopupHandler : UGUIPopup
 		if (!LocalDataCenter.dailyPuzzle.IsUnlocked(difficulty) || LocalDataCenter.dailyPuzzle.GetClearStatus(difficulty) >= 2)
 			return;
 
+		// The play scene reads the level from LocalDataCenter.dailyPuzzle and the difficulty from
+		// the package name "Daily{difficulty}".
 		LocalDataCenter.dailyPuzzle.Select(difficulty);
-		Data.Level level = LocalDataCenter.dailyPuzzle.currentLevel;
-		Data.Package package = Array.Find(DataContainer<Data.Root>.Data.packageArray, (Data.Package p) => Array.IndexOf(p.levelArray, level) >= 0);
 		Close(paramDelegate: (Parameter parameter) =>
 		{
-			PlaySceneHandler.MoveToPlayScene(GameMode.MODE_DAILY_PUZZLE, package.packageName, level.levelIndex);
+			PlaySceneHandler.MoveToPlayScene(GameMode.MODE_DAILY_PUZZLE, LocalDataCenter.dailyPuzzle.GetStageName(), LocalDataCenter.dailyPuzzle.currentLevel.levelIndex);
 		});
 	}
 

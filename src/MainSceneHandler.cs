@@ -112,6 +112,7 @@ public class MainSceneHandler : UGUIScene {
         UpdateMark();
         DoDataExchange();
         StartCoroutine(CoActionTitle());
+        CheckPopup();
     }
 
     IEnumerator CoActionTitle()
