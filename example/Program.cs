@@ -26,7 +26,7 @@ public static class Program
 		("PackageScene", typeof(PackageSceneHandler), new[] { ("scrollRoot." + Prototype, typeof(PackagePageHandler)),
 			("scrollRoot." + Prototype + ".scrollRect", typeof(SnapScrollRect)), ("scrollRoot." + Prototype + ".scrollRect.infiniteScroll", typeof(InfiniteScroll)),
 			("scrollRoot." + Prototype + ".scrollRect." + Prototype, typeof(PackageWidgetHandler)) }),
-		("LevelScene", typeof(LevelSceneHandler), new[] { ("scrollRoot." + Prototype, typeof(LevelPageHandler)) }),
+		("LevelScene", typeof(LevelSceneHandler), new[] { ("pageSource=scrollRoot." + Prototype, typeof(LevelPageHandler)) }),
 		("PlayScene", typeof(PlaySceneHandler), null),
 		("BasicTutorialScene", typeof(BasicTutorialSceneHandler), null),
 		("EditScene", typeof(EditSceneHandler), null),

@@ -34,8 +34,11 @@ public class LevelPageHandler : ScrollItem
 			Transform tfmWidget = tfmLevelWidgetParent.GetChild(i);
 			bool used = i < levelList.Count;
 			CBUtility.SetActiveOptimizely(tfmWidget.gameObject, used);
-			if (used)
-				tfmWidget.GetComponent<LevelWidgetHandler>().SetLevel(levelList[i], levelList[i].levelIndex == lastLevelIndex);
+			if (!used)
+				continue;
+			// Named by level, as the scroll names its pages by index.
+			tfmWidget.name = "Level" + levelList[i].num;
+			tfmWidget.GetComponent<LevelWidgetHandler>().SetLevel(levelList[i], levelList[i].levelIndex == lastLevelIndex);
 		}
 	}
 }

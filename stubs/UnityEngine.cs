@@ -741,7 +741,7 @@ namespace UnityEngine
 		/// <summary>
 		/// The prefab at path is built from the component type. links name, by field path from the component
 		/// (such as "scrollRoot.infiniteScroll.itemPrototype"), the type a field of an abstract type holds in the
-		/// scene asset.
+		/// scene asset; "a=b" names a field a that holds the same object as field b.
 		/// </summary>
 		public static void RegisterPrefab(string path, Type componentType, params (string field, Type type)[] links)
 		{
@@ -1030,14 +1030,36 @@ namespace UnityEngine
 		static GameObject Build(Type componentType, string name, (string field, Type type)[] links)
 		{
 			suspended++;
-			__links = links.ToDictionary(l => l.field, l => l.type);
+			// A link "a=b" says that field a holds the object the scene asset put at field b.
+			List<string[]> same = links.Where(l => l.field.Contains('=')).Select(l => l.field.Split('=')).ToList();
+			__links = links.ToDictionary(l => l.field.Split('=').Last(), l => l.type);
+			foreach (string[] s in same) __links[s[0]] = null;
 			try
 			{
 				var go = new GameObject(name);
-				Fill(go.AddComponent(componentType), "", 0);
+				Component root = go.AddComponent(componentType);
+				Fill(root, "", 0);
+				foreach (string[] s in same)
+				{
+					object owner = root, target = root;
+					FieldInfo f = FieldAt(ref owner, s[0]), g = FieldAt(ref target, s[1]);
+					f.SetValue(owner, g.GetValue(target));
+				}
 				return go;
 			}
 			finally { suspended--; __links = null; }
+		}
+
+		/// <summary>The serialized field at a path of field names from owner; owner becomes the object holding it.</summary>
+		static FieldInfo FieldAt(ref object owner, string path)
+		{
+			FieldInfo f = null;
+			foreach (string name in path.Split('.'))
+			{
+				if (f != null) owner = f.GetValue(owner);
+				f = SerializedFields(owner.GetType()).First(x => x.Name == name);
+			}
+			return f;
 		}
 
 		/// <summary>The game's serialized fields, and the engine's own fields that a scene always links.</summary>
@@ -1085,6 +1107,7 @@ namespace UnityEngine
 		static Object Placeholder(Type t, Component owner, string fieldName, string path, int depth)
 		{
 			bool isLinked = __links.TryGetValue(path, out Type linked);
+			if (isLinked && linked == null) return null;
 			if (isLinked) t = linked;
 			if (t.IsAbstract || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return (Object)Activator.CreateInstance(t);
