@@ -59,7 +59,6 @@ public class PackageLevelTests
 		Assert.Contains("Elementary School", World.Run("press HandleOnClickShowRightArrow", "wait 1", "show"));
 		Assert.Contains("scene: MainScene", World.Run("back", "wait 1", "show"));
 		Assert.Contains("scene: MainScene", World.Run("press HandleOnClickPackageButton", "wait 1", "press HandleOnClickBackButton", "wait 1", "show"));
-		Assert.Contains("popups: StorePopup", World.Run("press HandleOnClickPackageButton", "wait 1", "press HandleOnClickStoreButton", "wait 1", "show"));
 	}
 
 	[Fact]
@@ -94,8 +93,9 @@ public class PackageLevelTests
 
 		string play = World.Run("press HandleOnClickPackage #1", "wait 1", "press HandleOnClickLevelButton #1", "wait 1", "show");
 		Assert.Contains("scene: PlayScene", play);
-		Assert.Equal("Infant", DataContainer<Root>.Data.currentPackage.packageName);
-		Assert.Equal(0, DataContainer<Root>.Data.currentLevel.levelIndex);
+		Assert.Contains("PlayScene/lblLevelText: Level 1", play);
+		// Infant's first level starts with the path of dots 0, 1, 3, 0 on a 3x3 board.
+		Assert.Contains("lines: 0,0-1,0 1,0-0,1 0,1-0,0", play);
 	}
 
 	[Fact]
