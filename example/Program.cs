@@ -26,7 +26,7 @@ public static class Program
 		("PackageScene", typeof(PackageSceneHandler), new[] { ("scrollRoot." + Prototype, typeof(PackagePageHandler)),
 			("scrollRoot." + Prototype + ".scrollRect", typeof(SnapScrollRect)), ("scrollRoot." + Prototype + ".scrollRect.infiniteScroll", typeof(InfiniteScroll)),
 			("scrollRoot." + Prototype + ".scrollRect." + Prototype, typeof(PackageWidgetHandler)) }),
-		("LevelScene", typeof(LevelSceneHandler), new[] { ("scrollRoot." + Prototype, typeof(LevelPageHandler)) }),
+		("LevelScene", typeof(LevelSceneHandler), new[] { ("pageSource=scrollRoot." + Prototype, typeof(LevelPageHandler)) }),
 		("PlayScene", typeof(PlaySceneHandler), null),
 		("BasicTutorialScene", typeof(BasicTutorialSceneHandler), null),
 		("EditScene", typeof(EditSceneHandler), null),
@@ -47,6 +47,15 @@ public static class Program
 		("DotObject", typeof(DotObject), null),
 		("LineObject", typeof(LineObject), null),
 		("LineShineEffect", typeof(LineShineEffect), null),
+	};
+
+	/// <summary>Prefab name, field path from the component, and the number the scene asset sets there.</summary>
+	static readonly (string name, string field, object value)[] Values =
+	{
+		("PackageEditScene", "scrollRootSrc." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_1),
+		("PackageEditScene", "scrollRootDst." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_2),
+		// The store popup's first build reads its list's item limit before setting it.
+		("StorePopup", "scrollRoot.infiniteScroll.limited.max", 5),
 	};
 
 	public static int Main(string[] args)
@@ -91,8 +100,8 @@ public static class Program
 		});
 		foreach (var prefab in Prefabs)
 			Engine.RegisterPrefab(prefab.name, prefab.type, prefab.links ?? new (string, Type)[0]);
-		// Scene-asset data: the store list's item limit, which the popup's first build reads before setting it.
-		Resources.Load<StorePopupHandler>("StorePopup").scrollRoot.infiniteScroll.limited.max = 5;
+		foreach (var value in Values)
+			Engine.RegisterPrefabValue(value.name, value.field, value.value);
 	}
 
 	static void Wait(float seconds)
@@ -113,7 +122,11 @@ public static class Program
 			case "back": Engine.PressKey(KeyCode.Escape); Wait(FrameTime); break;
 			case "pause": Engine.Broadcast("OnApplicationPause", true); Wait(FrameTime); break;
 			case "resume": Engine.Broadcast("OnApplicationPause", false); Wait(FrameTime); break;
-			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Wait(FrameTime); break;
+			case "key":
+				// key NAME COMMAND: the command runs while the key is held (a click with Shift held).
+				Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+				if (words.Length > 2) Run(string.Join(" ", words.Skip(2))); else Wait(FrameTime);
+				break;
 			case "set": Set(words[1], string.Join(" ", words.Skip(2))); Wait(FrameTime); break;
 			case "show": Show(); break;
 			case "quit": Application.Quit(); break;
@@ -261,10 +274,10 @@ public static class Program
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			object value = f.GetValue(c);
-			var objects = value is GameObject go ? new[] { go } : value as GameObject[] ?? new GameObject[0];
-			for (int i = 0; i < objects.Length; i++)
-				if (objects[i] != null && objects[i].activeInHierarchy && Engine.IsSwitch(objects[i]))
-					names.Add(value is GameObject ? f.Name : f.Name + "[" + i + "]");
+			GameObject[] objects = value is GameObject go ? new[] { go } : (value as IEnumerable<GameObject>)?.ToArray() ?? new GameObject[0];
+			List<int> on = Enumerable.Range(0, objects.Length).Where(i => objects[i] != null && objects[i].activeInHierarchy && Engine.IsSwitch(objects[i])).ToList();
+			if (on.Count > 0)
+				names.Add(value is GameObject ? f.Name : f.Name + "[" + (on.Count > 1 && on.Last() - on[0] == on.Count - 1 ? on[0] + "-" + on.Last() : string.Join(",", on)) + "]");
 		}
 		return string.Join(", ", names);
 	}

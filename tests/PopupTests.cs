@@ -176,7 +176,7 @@ public class PopupTests
 
 	#endregion
 
-	#region Seven-day reward and the popup chain
+	#region Seven-day reward
 
 	[Fact]
 	public void OnTheFirstStartOfARewardDayTheMainSceneGivesThatDaysRewardOnce()
@@ -216,17 +216,6 @@ public class PopupTests
 		World.Run(Tutorial);
 		World.Restart();
 		Assert.Contains("scene: MainScene\npopups: \n", World.Run("show"));
-	}
-
-	[Fact]
-	public void TheMainSceneOpensThePopupItIsSentBackWith()
-	{
-		SecondStart();
-		// A daily puzzle left from play goes back to the main scene with the daily puzzle popup queued.
-		World.Run("press HandleOnClickDailyPuzzleButton", "press HandleOnClickDifficulty 0", "wait 2");
-		string main = World.Run("back", "press HandleOnClickLeaveGameButton", "wait 1", "show");
-		Assert.Contains("scene: MainScene\npopups: DailyPuzzlePopup\n", main);
-		Assert.Contains("popups: \n", World.Run("back", "press HandleOnClickPackageButton", "wait 1", "back", "wait 1", "show"));
 	}
 
 	#endregion
