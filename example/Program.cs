@@ -228,9 +228,11 @@ public static class Program
 				string marks = Marks(c);
 				if (marks.Length > 0) Console.WriteLine(view.name + "/" + c.name + " shows " + marks);
 			}
-		PuzzleCtrl puzzle = scene?.GetComponentInChildren<PuzzleCtrl>();
-		if (puzzle != null && puzzle.board.dotArray != null)
-			Console.WriteLine("lines: " + string.Join(" ", puzzle.board.allLineList.Select(l => l.dot1 + "-" + l.dot2)));
+		// The board, then any other board of the scene by name (the play scene's minimap).
+		PuzzleCtrl[] puzzles = scene == null ? new PuzzleCtrl[0] : scene.GetComponentsInChildren<PuzzleCtrl>();
+		for (int i = 0; i < puzzles.Length; i++)
+			if (puzzles[i].board.dotArray != null)
+				Console.WriteLine((i == 0 ? "lines" : puzzles[i].name) + ": " + string.Join(" ", puzzles[i].board.allLineList.Select(l => l.dot1 + "-" + l.dot2)));
 	}
 
 	/// <summary>What lies off the screen, such as the other pages of a scroll, is not shown.</summary>
