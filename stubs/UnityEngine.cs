@@ -722,6 +722,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> __prefabTypes = new Dictionary<string, Type>();
 		static readonly Dictionary<string, (string, Type)[]> __prefabLinks = new Dictionary<string, (string, Type)[]>();
 		static Dictionary<string, Type> __links;
+		static readonly Dictionary<string, Dictionary<string, object>> __prefabValues = new Dictionary<string, Dictionary<string, object>>();
+		static Dictionary<string, object> __values;
 		static readonly Dictionary<string, GameObject> __prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<(Type, string), MethodInfo> __methods = new Dictionary<(Type, string), MethodInfo>();
 		static string __pendingScene;
@@ -741,12 +743,20 @@ namespace UnityEngine
 		/// <summary>
 		/// The prefab at path is built from the component type. links name, by field path from the component
 		/// (such as "scrollRoot.infiniteScroll.itemPrototype"), the type a field of an abstract type holds in the
-		/// scene asset.
+		/// scene asset; "a=b" names a field a that holds the same object as field b.
 		/// </summary>
 		public static void RegisterPrefab(string path, Type componentType, params (string field, Type type)[] links)
 		{
 			__prefabTypes[path] = componentType;
 			__prefabLinks[path] = links;
+			__prefabs.Remove(path);
+		}
+
+		/// <summary>A number or word the scene asset sets on the prefab at path, by field path from the component.</summary>
+		public static void RegisterPrefabValue(string path, string field, object value)
+		{
+			if (!__prefabValues.ContainsKey(path)) __prefabValues[path] = new Dictionary<string, object>();
+			__prefabValues[path][field] = value;
 			__prefabs.Remove(path);
 		}
 
@@ -759,7 +769,7 @@ namespace UnityEngine
 				foreach (Component c in go.components) c.destroyed = true;
 			}
 			objects.Clear(); invokes.Clear(); __coroutines.Clear(); __pendingStart.Clear(); __pendingDestroy.Clear();
-			__scenes.Clear(); __prefabTypes.Clear(); __prefabLinks.Clear(); __prefabs.Clear(); Input.held.Clear();
+			__scenes.Clear(); __prefabTypes.Clear(); __prefabLinks.Clear(); __prefabValues.Clear(); __prefabs.Clear(); Input.held.Clear();
 			__pendingScene = null; __pendingOperation = null; CurrentScene = null;
 			Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
 			Random.rng = new System.Random(0);
@@ -1011,8 +1021,9 @@ namespace UnityEngine
 			if (__prefabs.TryGetValue(path, out GameObject prefab)) return prefab;
 			if (!__prefabTypes.TryGetValue(path, out Type type)) return null;
 			buildingAsset++;
+			__prefabValues.TryGetValue(path, out __values);
 			try { prefab = Build(type, path, __prefabLinks[path]); }
-			finally { buildingAsset--; }
+			finally { buildingAsset--; __values = null; }
 			return __prefabs[path] = prefab;
 		}
 
@@ -1030,14 +1041,36 @@ namespace UnityEngine
 		static GameObject Build(Type componentType, string name, (string field, Type type)[] links)
 		{
 			suspended++;
-			__links = links.ToDictionary(l => l.field, l => l.type);
+			// A link "a=b" says that field a holds the object the scene asset put at field b.
+			List<string[]> same = links.Where(l => l.field.Contains('=')).Select(l => l.field.Split('=')).ToList();
+			__links = links.ToDictionary(l => l.field.Split('=').Last(), l => l.type);
+			foreach (string[] s in same) __links[s[0]] = null;
 			try
 			{
 				var go = new GameObject(name);
-				Fill(go.AddComponent(componentType), "", 0);
+				Component root = go.AddComponent(componentType);
+				Fill(root, "", 0);
+				foreach (string[] s in same)
+				{
+					object owner = root, target = root;
+					FieldInfo f = FieldAt(ref owner, s[0]), g = FieldAt(ref target, s[1]);
+					f.SetValue(owner, g.GetValue(target));
+				}
 				return go;
 			}
 			finally { suspended--; __links = null; }
+		}
+
+		/// <summary>The serialized field at a path of field names from owner; owner becomes the object holding it.</summary>
+		static FieldInfo FieldAt(ref object owner, string path)
+		{
+			FieldInfo f = null;
+			foreach (string name in path.Split('.'))
+			{
+				if (f != null) owner = f.GetValue(owner);
+				f = SerializedFields(owner.GetType()).First(x => x.Name == name);
+			}
+			return f;
 		}
 
 		/// <summary>The game's serialized fields, and the engine's own fields that a scene always links.</summary>
@@ -1057,6 +1090,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in SerializedFields(owner.GetType()))
 			{
+				if (__values != null && __values.TryGetValue(path + f.Name, out object value)) f.SetValue(owner, value);
 				// A list of objects the scene asset names replaces the script's empty one.
 				if (f.GetValue(owner) != null && !(f.GetValue(owner) is List<GameObject> objects && objects.Count == 0)) continue;
 				Type t = f.FieldType;
@@ -1086,6 +1120,7 @@ namespace UnityEngine
 		static Object Placeholder(Type t, Component owner, string fieldName, string path, int depth)
 		{
 			bool isLinked = __links.TryGetValue(path, out Type linked);
+			if (isLinked && linked == null) return null;
 			if (isLinked) t = linked;
 			if (t.IsAbstract || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return (Object)Activator.CreateInstance(t);
