@@ -54,6 +54,7 @@ public static class Program
 	{
 		("PackageEditScene", "scrollRootSrc." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_1),
 		("PackageEditScene", "scrollRootDst." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_2),
+		("StorePopup", "scrollRoot.infiniteScroll.limited.max", 5),
 	};
 
 	public static int Main(string[] args)

@@ -4,10 +4,7 @@ using Xunit;
 
 public class PlayTests
 {
-	/// <summary>
-	/// The main scene of a player past the first tutorial, then the play scene with the level, as a level
-	/// button opens it.
-	/// </summary>
+	/// <summary>The main scene of a player past the first start, then the play scene with the level, as a level button opens it.</summary>
 	static PlaySceneHandler Play(string package, int level)
 	{
 		World.Start();
@@ -28,16 +25,20 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void APlayedLevelShowsItsLinesAndADragOntoAFreeDotMovesTheLineEnd()
+	public void ALevelButtonPlaysTheLevelAndADragOntoAFreeDotMovesTheLineEnd()
 	{
-		Play("NewBorn", 1);
+		World.Start();
+		World.Restart();
+		Data.Package toddler = DataContainer<Data.Root>.Data.FindPackage("Toddler");
+		toddler.record.isLocked = false;
+		toddler.SaveContext();
 
-		string shown = World.Run("show");
+		string shown = World.Run("press HandleOnClickPackageButton", "wait 1", "press HandleOnClickPackage #2", "wait 1", "press HandleOnClickLevelButton #1", "wait 2", "show");
 		Assert.Contains("scene: PlayScene", shown);
-		Assert.Contains("PlayScene/lblLevelText: Level 2", shown);
-		Assert.Contains("lines: 1,3-3,3 0,0-1,1", shown);
+		Assert.Contains("PlayScene/lblLevelText: Level 1", shown);
+		Assert.Contains("lines: 0,0-1,0 1,0-2,0", shown);
 
-		Assert.Contains("lines: 1,2-3,3 0,0-1,1", World.Run("drag 1,3 1,2", "show"));
+		Assert.Contains("lines: 0,0-1,1 1,1-2,0", World.Run("drag 1,0 1,1", "show"));
 	}
 
 	[Fact]
