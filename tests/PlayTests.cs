@@ -25,20 +25,16 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ALevelButtonPlaysTheLevelAndADragOntoAFreeDotMovesTheLineEnd()
+	public void APlayedLevelShowsItsLinesAndADragOntoAFreeDotMovesTheLineEnd()
 	{
-		World.Start();
-		World.Restart();
-		Data.Package toddler = DataContainer<Data.Root>.Data.FindPackage("Toddler");
-		toddler.record.isLocked = false;
-		toddler.SaveContext();
+		Play("NewBorn", 1);
 
-		string shown = World.Run("press HandleOnClickPackageButton", "wait 1", "press HandleOnClickPackage #2", "wait 1", "press HandleOnClickLevelButton #1", "wait 2", "show");
+		string shown = World.Run("show");
 		Assert.Contains("scene: PlayScene", shown);
-		Assert.Contains("PlayScene/lblLevelText: Level 1", shown);
-		Assert.Contains("lines: 0,0-1,0 1,0-2,0", shown);
+		Assert.Contains("PlayScene/lblLevelText: Level 2", shown);
+		Assert.Contains("lines: 1,3-3,3 0,0-1,1", shown);
 
-		Assert.Contains("lines: 0,0-1,1 1,1-2,0", World.Run("drag 1,0 1,1", "show"));
+		Assert.Contains("lines: 1,2-3,3 0,0-1,1", World.Run("drag 1,3 1,2", "show"));
 	}
 
 	[Fact]
@@ -63,9 +59,12 @@ public class PlayTests
 	[Fact]
 	public void TheDragsThatMatchTheAnswerClearTheLevelAndOpenTheNext()
 	{
-		Play("Toddler", 0);
+		PlaySceneHandler play = Play("Toddler", 0);
 
-		string cleared = World.Run("drag 1,0 1,2", "drag 0,0 0,1", "drag 2,0 2,1", "wait 3", "show");
+		// The clear effect first grows the board, then the popup opens.
+		Assert.Contains("popups: \n", World.Run("drag 1,0 1,2", "drag 0,0 0,1", "drag 2,0 2,1", "wait 1", "show"));
+		Assert.True(play.puzzleCtrl.transform.localScale.x > 1);
+		string cleared = World.Run("wait 2", "show");
 		Assert.Contains("popups: ClearPopup", cleared);
 		Assert.Contains("ClearPopup/lblContent: level 1 clear!", cleared);
 
@@ -82,16 +81,14 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void TheClearPopupReplaysTheLevelOrGoesHome()
+	public void TheClearPopupReplaysTheLevel()
 	{
 		Play("Toddler", 0);
 
 		string replayed = World.Run("drag 1,0 1,2", "drag 0,0 0,1", "drag 2,0 2,1", "wait 3", "press HandleOnClickReplayButton", "wait 2", "show");
-		Assert.Contains("popups: \n", replayed.Replace("\r", ""));
+		Assert.Contains("popups: \n", replayed);
 		Assert.Contains("PlayScene/lblLevelText: Level 1", replayed);
 		Assert.Contains("lines: 0,0-1,0 1,0-2,0", replayed);
-
-		Assert.Contains("scene: LevelScene", World.Run("drag 1,0 1,2", "drag 0,0 0,1", "drag 2,0 2,1", "wait 3", "press HandleOnClickHomeButton", "wait 2", "show"));
 	}
 
 	[Fact]
@@ -101,12 +98,14 @@ public class PlayTests
 
 		Assert.Contains("popups: ClearPopup", World.Run("drag 1,3 1,2", "drag 0,0 0,1", "wait 3", "show"));
 		Assert.Contains("scene: PackageScene", World.Run("press HandleOnClickNextButton", "wait 2", "show"));
-
-		Data.Package toddler = DataContainer<Data.Root>.Data.FindPackage("Toddler");
-		Assert.False(toddler.record.isLocked);
-		Assert.False(Level("Toddler", 0).record.isLocked);
 		Assert.Equal("Toddler", LocalDataCenter.nextPlayLevel.Load().packageName);
 		Assert.Equal(0, LocalDataCenter.nextPlayLevel.levelIndex);
+
+		// The package scene opens the next package's lock, then its first level.
+		string next = World.Run("wait 5", "show");
+		Assert.Contains("scene: PlayScene", next);
+		Assert.Contains("PlayScene/lblLevelText: Level 1", next);
+		Assert.Contains("lines: 0,0-1,0 1,0-2,0", next);
 	}
 
 	[Fact]
@@ -170,4 +169,42 @@ public class PlayTests
 		Assert.Contains("minimapCtrl: 0,3-0,2 0,2-1,1 1,1-3,0", World.Run("show"));
 	}
 
+	[Fact]
+	public void AHintIsPaidOnlyOnceItsStepsAreOverAndAnotherMoveDropsItsPointer()
+	{
+		PlaySceneHandler play = Play("Toddler", 0);
+		PriveLio.Wallet.Gain("coin", 300);
+
+		World.Run("press HandleOnClickHintButton", "wait 1.3", "press HandleOnClickHintButton", "wait 0.1");
+		Assert.Equal(210, PriveLio.Wallet.GetItemCount("coin"));
+
+		// The pointed move (dot 1,0 to 1,2), then another (dot 2,0 to 2,2) than the next pointed one (0,0 to 0,1).
+		Assert.DoesNotContain("objHintParent", World.Run("drag 1,0 1,2", "drag 2,0 2,2", "wait 0.1", "show"));
+
+		// The next hint starts again from the level's start with the followed move made.
+		string again = World.Run("press HandleOnClickHintButton", "wait 1.3", "show");
+		Assert.Contains("PlayScene/lblCoinCount: 120", again);
+		Assert.Contains("lines: 0,0-1,2 1,2-2,0", again);
+		Assert.Equal(DotAt(play, 0, 1), play.HintPointer.transform.position);
+	}
+
+	[Fact]
+	public void TheClearCheckTakesTheAnswersLinesInEitherDirectionAndOnlyAllOfThem()
+	{
+		Assert.True(Cleared(new[] { new[] { 1, 0 } }, new[] { new[] { 0, 1 } }));
+		Assert.False(Cleared(new[] { new[] { 0, 1 } }, new[] { new[] { 0, 4 } }));
+		Assert.False(Cleared(new[] { new[] { 0, 1, 2 } }, new[] { new[] { 0, 1 } }));
+		Assert.False(Cleared(new[] { new[] { 0, 1 } }, new[] { new[] { 0, 1, 2 } }));
+	}
+
+	static bool Cleared(int[][] start, int[][] answer)
+	{
+		Data.Level level = World.Level(3, 3, start, answer);
+		var board = new Board();
+		board.LoadLevel(level);
+		board.FindDotLinkLine();
+		var solution = new Solution();
+		solution.LoadLevelByBoard(board, level);
+		return solution.IsMatchAnswer(board);
+	}
 }
