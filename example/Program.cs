@@ -244,13 +244,10 @@ public static class Program
 					Console.WriteLine(view.name + "/" + label.name + ": " + label.text);
 				string marks = Marks(c);
 				if (marks.Length > 0) Console.WriteLine(view.name + "/" + c.name + " shows " + marks);
-				// A popup's boards, such as the previews of cleared levels.
-				if (c is PuzzleCtrl board && view is UGUIPopup && board.board.dotArray != null)
-					Console.WriteLine(view.name + "/" + c.name + " lines: " + Lines(board));
+				// The scene's board, then any other board by name (the minimap, the previews of cleared levels).
+				if (c is PuzzleCtrl board && board.board.dotArray != null)
+					Console.WriteLine((board == scene?.GetComponentInChildren<PuzzleCtrl>() ? "" : view.name + "/" + c.name + " ") + "lines: " + Lines(board));
 			}
-		PuzzleCtrl puzzle = scene?.GetComponentInChildren<PuzzleCtrl>();
-		if (puzzle != null && puzzle.board.dotArray != null)
-			Console.WriteLine("lines: " + Lines(puzzle));
 	}
 
 	static string Lines(PuzzleCtrl puzzle)
