@@ -237,11 +237,14 @@ public static class Program
 		var views = new List<UGUIViewController>();
 		if (scene != null) views.Add(scene);
 		views.AddRange(UGUIPopup.openPopups);
+		string last = null;
 		foreach (UGUIViewController view in views)
 			foreach (Component c in ActiveComponents(view).Where(OnScreen))
 			{
-				if (c is TMPro.TMP_Text label && !string.IsNullOrEmpty(label.text))
-					Console.WriteLine(view.name + "/" + label.name + ": " + label.text);
+				// The labels of an array (lblPrice0, lblPrice1, ...) that say the same thing print once.
+				string line = c is TMPro.TMP_Text label && !string.IsNullOrEmpty(label.text) ? view.name + "/" + label.name.TrimEnd("0123456789".ToCharArray()) + ": " + label.text : null;
+				if (line != null && line != last) Console.WriteLine(line);
+				last = line ?? last;
 				string marks = Marks(c);
 				if (marks.Length > 0) Console.WriteLine(view.name + "/" + c.name + " shows " + marks);
 				// The scene's board, then any other board by name (the minimap, the previews of cleared levels).

@@ -42,9 +42,9 @@ public class DailyTests
 	{
 		string popup = OpenDailyPopup();
 		Assert.Contains("popups: DailyPuzzlePopup", popup);
-		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray0: Easy unlocked", popup);
-		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray1: Normal locked", popup);
-		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray2: Hard locked", popup);
+		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray: Easy unlocked", popup);
+		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray: Normal locked", popup);
+		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray: Hard locked", popup);
 
 		string locked = World.Run("press HandleOnClickDifficulty 1", "wait 1", "show");
 		Assert.Contains("scene: MainScene", locked);
@@ -83,7 +83,7 @@ public class DailyTests
 		string end = Solve("press HandleOnClickOkButton", "wait 1.2", "show");
 		Assert.Contains("scene: MainScene", end);
 		Assert.Contains("popups: DailyPuzzlePopup", end);
-		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray0: Easy cleared", end);
+		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray: Easy cleared", end);
 		Assert.False(LocalDataCenter.dailyPuzzle.IsProgress());
 		Assert.Equal(hints + 2, PriveLio.Wallet.GetItemCount("hint"));
 
@@ -109,7 +109,7 @@ public class DailyTests
 
 		string home = World.Run("press HandleOnClickHomeButton", "wait 1", "show");
 		Assert.Contains("scene: MainScene", home);
-		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray0: Easy unlocked", home);
+		Assert.Contains("DailyPuzzlePopup/lblDifficultyArray: Easy unlocked", home);
 
 		World.Run("press HandleOnClickDifficulty 0", "wait 1.2");
 		Assert.Equal(second, Current.key);

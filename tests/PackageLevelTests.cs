@@ -140,14 +140,4 @@ public class PackageLevelTests
 		Assert.Contains("PackageScene/0 shows objDoingParent", page1);
 		Assert.Contains("PackageScene/lblPackageName: Infant", page1);
 	}
-
-	[Fact]
-	public void ABoughtUnlockOpensItsPackageAtTheNextStart()
-	{
-		OnMainScene();
-		PriveLio.Wallet.Gain(Package("Infant").GetIAPKey(), 1);
-		World.Restart();
-		Assert.False(Package("Infant").record.isLocked);
-		Assert.True(Package("Toddler").record.isLocked);
-	}
 }

@@ -116,13 +116,13 @@ public class PopupTests
 		string store = World.Run("press HandleOnClickStoreButton", "show");
 		Assert.Contains("popups: StorePopup", store);
 		Assert.Equal(new[] { "0", "1", "2", "3", "4" }, StoreRows().Select(r => r.name));
-		Assert.Contains("StorePopup/0 shows objHint, objVideo\nStorePopup/lblCountArray0: 20\n", store);
-		Assert.Contains("StorePopup/1 shows objNormalItem, objHint\nStorePopup/lblPriceArray0: $0.99\n", store);
-		Assert.Contains("StorePopup/lblCountArray0: 100\n", store);
-		Assert.Contains("StorePopup/2 shows objNormalItem, objHint, objHotRibbon\nStorePopup/lblPriceArray0: $3.99\n", store);
-		Assert.Contains("StorePopup/3 shows objNormalItem, objHint, objBestRibbon\nStorePopup/lblPriceArray0: $7.99\n", store);
-		Assert.Contains("StorePopup/4 shows objSpecialOffer, objAdfree\nStorePopup/lblPriceArray0: $2.99\n", store);
-		Assert.Contains("StorePopup/lblCountArray0: No Ads\n", store);
+		Assert.Contains("StorePopup/0 shows objHint, objVideo\nStorePopup/lblCountArray: 20\n", store);
+		Assert.Contains("StorePopup/1 shows objNormalItem, objHint\nStorePopup/lblPriceArray: $0.99\n", store);
+		Assert.Contains("StorePopup/lblCountArray: 100\n", store);
+		Assert.Contains("StorePopup/2 shows objNormalItem, objHint, objHotRibbon\nStorePopup/lblPriceArray: $3.99\n", store);
+		Assert.Contains("StorePopup/3 shows objNormalItem, objHint, objBestRibbon\nStorePopup/lblPriceArray: $7.99\n", store);
+		Assert.Contains("StorePopup/4 shows objSpecialOffer, objAdfree\nStorePopup/lblPriceArray: $2.99\n", store);
+		Assert.Contains("StorePopup/lblCountArray: No Ads\n", store);
 
 		// No video is ready on a device: the video row cannot be bought.
 		Assert.False(StoreRows()[0].btnPurchaseArray[0].interactable);
@@ -164,14 +164,14 @@ public class PopupTests
 		SecondStart();
 		string play = World.Run("press HandleOnClickPlayButton", "wait 2", "press HandleOnClickStoreButton", "show");
 		Assert.Contains("scene: PlayScene\npopups: StorePopup\n", play);
-		Assert.Contains("StorePopup/lblPriceArray0: $0.99", play);
+		Assert.Contains("StorePopup/lblPriceArray: $0.99", play);
 		// Left through the settings to the level scene, then back to the packages.
 		string level = World.Run("press HandleOnClickClose", "back", "press HandleOnClickLeaveGameButton", "wait 1", "press HandleOnClickStoreButton", "show");
 		Assert.Contains("scene: LevelScene\npopups: StorePopup\n", level);
-		Assert.Contains("StorePopup/lblPriceArray0: $0.99", level);
+		Assert.Contains("StorePopup/lblPriceArray: $0.99", level);
 		string package = World.Run("press HandleOnClickClose", "back", "wait 1", "press HandleOnClickStoreButton", "show");
 		Assert.Contains("scene: PackageScene\npopups: StorePopup\n", package);
-		Assert.Contains("StorePopup/lblPriceArray0: $0.99", package);
+		Assert.Contains("StorePopup/lblPriceArray: $0.99", package);
 	}
 
 	#endregion
