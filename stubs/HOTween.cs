@@ -176,7 +176,7 @@ namespace Holoville.HOTween
 			}
 			if (p.member == null)
 			{
-				Debug.LogWarning("HOTween: " + target.GetType().Name + " has no property " + p.name);
+				Debug.Log("HOTween: " + target.GetType().Name + " has no property " + p.name);
 				return;
 			}
 			PropertyInfo prop = p.member as PropertyInfo;

@@ -8,48 +8,22 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public abstract class UnityEventBase { }
-
-	[Serializable]
-	public class UnityEvent : UnityEventBase
-	{
-		readonly List<UnityAction> __listeners = new List<UnityAction>();
-		public void AddListener(UnityAction call) { __listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { __listeners.Remove(call); }
-		public void RemoveAllListeners() { __listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction a in __listeners.ToList()) a(); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		readonly List<UnityAction<T0>> __listeners = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) { __listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { __listeners.Remove(call); }
-		public void RemoveAllListeners() { __listeners.Clear(); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in __listeners.ToList()) a(arg0); }
-	}
 
 	[Serializable]
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
 		readonly List<UnityAction<T0, T1>> __listeners = new List<UnityAction<T0, T1>>();
 		public void AddListener(UnityAction<T0, T1> call) { __listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { __listeners.Remove(call); }
 		public void RemoveAllListeners() { __listeners.Clear(); }
 		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in __listeners.ToList()) a(arg0, arg1); }
 	}
 }
 
-namespace UnityEngine.Networking
-{
-	/// <summary>Web requests are not made here; CommonProcess.cs only imports the namespace.</summary>
-	public class UnityWebRequest { }
-}
+/// <summary>Web requests are not made here; CommonProcess.cs only imports the namespace.</summary>
+namespace UnityEngine.Networking { }
 
 namespace UnityEngine.EventSystems
 {
@@ -75,19 +49,17 @@ namespace UnityEngine.EventSystems
 		public Vector2 pressPosition;
 		public Vector2 delta;
 		public GameObject pointerDrag;
-		public GameObject pointerPress;
 		public Camera pressEventCamera;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
-	public interface IEventSystemHandler { }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+	public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IInitializePotentialDragHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -95,7 +67,6 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 	}
 
 	public class MaskableGraphic : Graphic { }
@@ -103,7 +74,6 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
 	public class Selectable : UIBehaviour
@@ -113,33 +83,16 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class Button : Selectable
-	{
-		[Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 
 	public class Toggle : Selectable
 	{
-		[Serializable] public class ToggleEvent : Events.UnityEvent<bool> { }
 		public ToggleGroup group;
-		public ToggleEvent onValueChanged = new ToggleEvent();
-		bool __isOn;
-		public bool isOn
-		{
-			get { return __isOn; }
-			set
-			{
-				if (__isOn == value) return;
-				__isOn = value;
-				onValueChanged.Invoke(value);
-			}
-		}
+		public bool isOn;
 	}
 
 	public class ToggleGroup : UIBehaviour
 	{
-		public bool allowSwitchOff;
 		public void SetAllTogglesOff()
 		{
 			foreach (Toggle toggle in FindToggles()) toggle.isOn = false;
@@ -154,13 +107,12 @@ namespace UnityEngine.UI
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 		[SceneLinked] public RectTransform content;
-		public RectTransform viewport;
 		public bool horizontal = true;
 		public bool vertical = true;
 		public MovementType movementType = MovementType.Elastic;
 		public Vector2 velocity;
 
-		protected RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
+		protected RectTransform viewRect { get { return (RectTransform)transform; } }
 
 		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
@@ -182,10 +134,8 @@ namespace UnityEngine.UI
 	/// <summary>Places the active children in rows of constraintCount cells from the upper left, centred on the group.</summary>
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 		public Vector2 cellSize = new Vector2(100, 100);
 		public Vector2 spacing = Vector2.zero;
-		public Constraint constraint = Constraint.FixedColumnCount;
 		public int constraintCount = 2;
 
 		internal void Layout()

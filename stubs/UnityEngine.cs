@@ -126,10 +126,8 @@ namespace UnityEngine
 		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
-		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0f, 1f); }
 	}
 
 	/// <summary>Seeded at start, so runs are repeatable.</summary>
@@ -144,7 +142,6 @@ namespace UnityEngine
 	public enum KeyCode { None, Escape, Return, Space, UpArrow, DownArrow, LeftArrow, RightArrow, LeftShift, RightShift, LeftCommand, RightCommand, LeftControl, A, B, C, D, S, Z }
 	public enum SystemLanguage { English, Korean, Unknown }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum RuntimePlatform { Android, IPhonePlayer, OSXEditor, WindowsEditor, LinuxPlayer }
 
 	#endregion
 
@@ -234,8 +231,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return rectTransform; } }
 		public GameObject gameObject { get { return this; } }
-		public string tag { get; set; }
-		public int layer { get; set; }
 		/// <summary>Set once game code reads or sets activeSelf: the object shows a state (Engine.IsSwitch).</summary>
 		internal bool isSwitch;
 		public bool activeSelf { get { isSwitch = true; return __activeSelf; } }
@@ -311,7 +306,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go == null ? null : go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
@@ -321,7 +315,7 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -334,7 +328,6 @@ namespace UnityEngine
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
 
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
@@ -348,8 +341,6 @@ namespace UnityEngine
 			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
 			set { localRotation = value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
@@ -376,7 +367,6 @@ namespace UnityEngine
 			Engine.Refresh(tree);
 		}
 
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null) return;
@@ -385,7 +375,6 @@ namespace UnityEngine
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 	}
 
 	/// <summary>Every object carries one; anchoredPosition is the local position's x and y.</summary>
@@ -393,8 +382,6 @@ namespace UnityEngine
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchoredPosition
 		{
@@ -445,12 +432,10 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.owner == this && c.root == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }
 
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, methodName = methodName, time = Time.time + time }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.methodName == methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -502,8 +487,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 	public class Animator : Behaviour
 	{
@@ -564,15 +547,13 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get { return time; } }
 		public static int frameCount { get; internal set; }
-		public static float timeScale = 1f;
 	}
 
 	public static class Debug
 	{
 		/// <summary>Log lines go to standard error, so the host's standard output holds only what it prints.</summary>
-		public static TextWriter writer = Console.Error;
+		static readonly TextWriter writer = Console.Error;
 		public static void Log(object message) { writer.WriteLine(message); }
-		public static void LogWarning(object message) { writer.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { writer.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { writer.WriteLine("Exception: " + exception); }
 	}
@@ -584,7 +565,6 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in");
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static RuntimePlatform platform { get { return isEditor ? RuntimePlatform.OSXEditor : RuntimePlatform.Android; } }
 		public static int targetFrameRate;
 		/// <summary>Set by Quit; the host program stops when it sees it.</summary>
 		public static bool quitRequested;
@@ -597,7 +577,6 @@ namespace UnityEngine
 			return operation;
 		}
 		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string url) { }
 	}
 
 	public static class Screen
@@ -620,7 +599,6 @@ namespace UnityEngine
 		public static bool multiTouchEnabled = true;
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 	}
 
 	public static class RectTransformUtility
@@ -663,17 +641,14 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(FilePath, System.Text.Json.JsonSerializer.Serialize(Values));
 		}
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value); }
 	}
 
@@ -1207,14 +1182,14 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+			var go = new GameObject(source.name);
 			go.__activeSelf = source.__activeSelf;
 			go.isSwitch = source.isSwitch;
 			map[source] = go;
 			RectTransform s = source.rectTransform, d = go.rectTransform;
 			map[s] = d;
 			d.localPosition = s.localPosition; d.localScale = s.localScale; d.localRotation = s.localRotation;
-			d.sizeDelta = s.sizeDelta; d.pivot = s.pivot; d.anchorMin = s.anchorMin; d.anchorMax = s.anchorMax;
+			d.sizeDelta = s.sizeDelta; d.pivot = s.pivot;
 			foreach (Component c in source.components)
 			{
 				if (c is Transform) continue;
