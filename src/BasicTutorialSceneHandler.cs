@@ -650,6 +650,9 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 		bool isCleared = _currentLevel.record.isCleared;
 		_currentLevel.record.isCleared = true;
 		_currentLevel.SaveContext();
+		Data.Level nextLevel = DataContainer<Root>.Data.FindLevel(_currentPackageName, _currentLevel.levelIndex + 1);
+		nextLevel.record.isLocked = false;
+		nextLevel.SaveContext();
 		if ("playscene".Equals(__zone))
 		{
 			// Leaving from "NewBorn" level 0 advances to level 1. Otherwise the player returns to

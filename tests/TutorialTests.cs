@@ -28,6 +28,7 @@ public class TutorialTests
 
 		World.Restart();
 		Assert.True(NewBornFirst.record.isCleared);
+		Assert.False(DataContainer<Data.Root>.Data.FindLevel("NewBorn", 1).record.isLocked);
 		Assert.Contains("scene: MainScene", World.Run("show"));
 	}
 
