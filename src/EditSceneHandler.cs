@@ -4,6 +4,7 @@ using Holoville.HOTween;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using SeltaVex;
+using Dradarex.UnityCommon;
 
 public class EditSceneHandler : UGUIScene
 {
@@ -15,6 +16,37 @@ public class EditSceneHandler : UGUIScene
     private Coroutine coLoadLevel = null;
 
     public GameObject objUndoButton;
+
+    [Header("Level")]
+    public string packageName = null;
+    string __packageName = null;
+    public int levelIndex;
+    int __levelIndex;
+
+    [Header("Edit Mode")]
+    public int sequence;
+    int __sequence;
+
+    private void Update()
+    {
+        // A changed package name or level index loads that level, when the data holds it.
+        bool packageChanged = SetPropUtil.SetClass<string>(ref __packageName, packageName);
+        if (packageChanged || __levelIndex != levelIndex)
+        {
+            __levelIndex = levelIndex;
+            Level level = DataContainer<Root>.Data.FindLevel(packageName, levelIndex);
+            if (level != null)
+            {
+                LoadLevel(level);
+            }
+        }
+
+        if (__sequence != sequence)
+        {
+            __sequence = sequence;
+            editCtrl.editInfo.sequence = sequence;
+        }
+    }
 
     public override void DoDataExchange()
     {

@@ -1341,7 +1341,7 @@ public class PuzzleCtrl : MonoBehaviour
                 board.VisibleAllLineList();
 
                 PlaySceneHandler PlayScene = SingletonMonoBehaviour<UGUIRoot>.Instance.GetPlayScene();
-                if (PlayScene.isTutorial05Press == false)
+                if (PlayScene != null && PlayScene.isTutorial05Press == false)
                 {
                     PlayScene.InitCurrentUseHintStep();
                 }

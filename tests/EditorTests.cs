@@ -13,14 +13,12 @@ public class EditorTests
 		World.Restart(editor);
 	}
 
-	/// <summary>The level editor with the level loaded, as the editor's tooling loads one.</summary>
-	static EditSceneHandler LevelEditor(Data.Level level)
+	/// <summary>The level editor with Toddler's level typed into the inspector.</summary>
+	static EditSceneHandler LevelEditor(int levelIndex)
 	{
 		MainScene(editor: true);
-		World.Run("press HandleOnClickChangeSceneButton", "wait 1");
-		var edit = (EditSceneHandler)UGUIViewController.currentHandler;
-		edit.LoadLevel(level);
-		return edit;
+		World.Run("press HandleOnClickChangeSceneButton", "wait 1", "set packageName Toddler", "set levelIndex " + levelIndex);
+		return (EditSceneHandler)UGUIViewController.currentHandler;
 	}
 
 	static Data.Level Toddler(int index)
@@ -56,7 +54,7 @@ public class EditorTests
 	public void LoadLevelShowsTheStartOnTheBoardAndTheAnswerOnTheMinimap()
 	{
 		// Toddler 2: start 0-3 and 2-5, answer 4-3 and 1-5 (flat indices on 3x3).
-		EditSceneHandler edit = LevelEditor(Toddler(1));
+		EditSceneHandler edit = LevelEditor(1);
 
 		Assert.Contains("lines: 0,0-0,1 2,0-2,1", World.Run("show"));
 		Assert.Equal("1,1-0,1 1,0-2,1", Lines(edit.minimapCtrl));
@@ -65,8 +63,8 @@ public class EditorTests
 	[Fact]
 	public void InTheTensATapOnADotAndAnotherDrawsALineInTheSelectedColourAndASecondTapOnTheSameDotCancels()
 	{
-		EditSceneHandler edit = LevelEditor(Toddler(1));
-		edit.editCtrl.editInfo.sequence = 10;
+		EditSceneHandler edit = LevelEditor(1);
+		World.Run("set sequence 10");
 		edit.editCtrl.SelectColorSetIndex = 3;
 		Dot first = edit.editCtrl.board[0, 2];
 
@@ -86,20 +84,21 @@ public class EditorTests
 	[Fact]
 	public void InTheTwentiesMovesPlayAsInTheGameAndWithZeroInputIsIgnored()
 	{
-		EditSceneHandler edit = LevelEditor(Toddler(1));
+		LevelEditor(1);
 
-		edit.editCtrl.editInfo.sequence = 0;
 		Assert.Contains("lines: 0,0-0,1 2,0-2,1", World.Run("drag 0,0 1,1", "drag 1,1 1,1", "drag 2,2 2,2", "show"));
 
 		// The first move after loading moves the line (the loaded lines are linked to their dots).
-		edit.editCtrl.editInfo.sequence = 20;
-		Assert.Contains("lines: 1,1-0,1 2,0-2,1", World.Run("drag 0,0 1,1", "show"));
+		Assert.Contains("lines: 1,1-0,1 2,0-2,1", World.Run("set sequence 20", "drag 0,0 1,1", "show"));
+		// A drop onto another line's end is refused, with no play scene to tell, and the next move plays.
+		Assert.Contains("lines: 1,1-0,1 2,0-2,1", World.Run("drag 2,0 1,1", "show"));
+		Assert.Contains("lines: 1,1-0,1 1,0-2,1", World.Run("drag 2,0 1,0", "show"));
 	}
 
 	[Fact]
 	public void CalculateInitialPointGivesALevelWithoutHintsTheMovesFromItsStartToItsAnswerInACopy()
 	{
-		EditSceneHandler edit = LevelEditor(Toddler(1));
+		EditSceneHandler edit = LevelEditor(1);
 		Data.Level level = Toddler(1).Copy();
 		level.DothintDataArray = null;
 
@@ -113,7 +112,7 @@ public class EditorTests
 	[Fact]
 	public void CalculateInitialPointKeepsGivenHintsAndSendsASwapOfTwoEndsThroughAFreeDot()
 	{
-		EditSceneHandler edit = LevelEditor(Toddler(1));
+		EditSceneHandler edit = LevelEditor(1);
 		Assert.Equal(Moves(Toddler(0)), Moves(edit.editCtrl.CalculateInitialPoint(Toddler(0), 10, out int given)));
 
 		// On 3x3: 0-2 and 6-8 swap their ends 0 and 6; 3-5 stays, so dot 1 is the first free dot.
