@@ -158,6 +158,8 @@ public static class Program
 		var candidates = new List<Component>();
 		if (parts.Length == 1) candidates.Add(view);
 		candidates.AddRange(ActiveComponents(view));
+		// The full-screen curtain's button, outside every view.
+		candidates.Add(SingletonMonoBehaviour<EventCallbackManager>.Instance);
 		foreach (Component c in candidates)
 		{
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);

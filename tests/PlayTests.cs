@@ -81,6 +81,15 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ATapOnTheCurtainDuringTheClearEffectOpensTheClearPopupAtOnce()
+	{
+		Play("NewBorn", 1);
+
+		Assert.Contains("popups: ClearPopup", World.Run("drag 1,3 1,2", "drag 0,0 0,1", "wait 0.5", "press HandleOnClickGlobalCurtain", "show"));
+		Assert.Equal(0, PlayerPrefsHelper.intValue["key.tutorial.skipclearscreen"]);
+	}
+
+	[Fact]
 	public void TheClearPopupReplaysTheLevel()
 	{
 		Play("Toddler", 0);
