@@ -1,4 +1,4 @@
-// The host: a console program that does Unity's part for the game's scripts (see ../shared/DESIGN.md).
+// The host: a console program that does Unity's part for the game's scripts (see README.md).
 // It registers the Unity scenes and the prefabs with the engine stand-in, loads "EmptyScene", runs frames,
 // and reads commands from standard input, one a line. What it prints, the game computed.
 using System;
@@ -207,7 +207,7 @@ public static class Program
 		PuzzleCtrl puzzle = TopView()?.GetComponentInChildren<PuzzleCtrl>();
 		if (puzzle == null || puzzle.board.dotArray == null) { Console.WriteLine("no board"); return; }
 		Vector2 start = DotOnScreen(puzzle, from), end = DotOnScreen(puzzle, to);
-		var data = new PointerEventData(null) { position = start, pressPosition = start };
+		var data = new PointerEventData(null) { position = start };
 		((IPointerDownHandler)puzzle.eventTrigger).OnPointerDown(data);
 		Wait(FrameTime);
 		const int steps = 4;

@@ -25,22 +25,13 @@ public class MainThreadKeeper : SingletonMonoBehaviour<MainThreadKeeper>
 
 	public static void AddQueueAfterSeveralFrames(int frames, Action action)
 	{
-		// Makes sure the keeper exists to run it.
-		MainThreadKeeper keeper = Instance;
-		lock (__queue)
-		{
-			__queue.Add(new QueuedAction { frame = Time.frameCount + frames, action = action });
-		}
+		__queue.Add(new QueuedAction { frame = Time.frameCount + frames, action = action });
 	}
 
 	void Update()
 	{
-		List<QueuedAction> dueList;
-		lock (__queue)
-		{
-			dueList = __queue.FindAll((QueuedAction item) => item.frame <= Time.frameCount);
-			__queue.RemoveAll((QueuedAction item) => item.frame <= Time.frameCount);
-		}
+		List<QueuedAction> dueList = __queue.FindAll((QueuedAction item) => item.frame <= Time.frameCount);
+		__queue.RemoveAll((QueuedAction item) => item.frame <= Time.frameCount);
 		foreach (QueuedAction item in dueList)
 		{
 			item.action();

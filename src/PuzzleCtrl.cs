@@ -1156,7 +1156,7 @@ public class PuzzleCtrl : MonoBehaviour
             // The dist > 0 test skips a pointer that sits exactly on a dot's cached position. min
             // is never updated inside the loop, so the last dot in array order within the limit
             // wins, not the nearest one.
-            if (dist > 0 && dist < min && dist < limit && GameConfiguration.allowDragLine && dot.connectedLineList.TrueForAll(GameConfiguration.IsMatchAllowedLine))
+            if (dist > 0 && dist < min && dist < limit)
             {
                 //Pick Dot Value Setting
                 isDraggingLine = true;
@@ -1273,8 +1273,8 @@ public class PuzzleCtrl : MonoBehaviour
         CBUtility.ForEach2D(this.board.dotArray, (Dot dot) =>
         {
             float dist = CalcDistanceForCursor(dot.dotObject.cachedScreenSpacePos, pos);
-            // Every dot within the limit raises the move counters, so one release near several
-            // dots can count more than one move. FixedMovDot ends as the last match in array
+            // Every targetable dot within the limit raises the move counters, so one release near
+            // several dots can count more than one move. FixedMovDot ends as the last match in array
             // order.
             if (dist > 0 && dist < min && dist < limit && dot.dotObject.allowSearchCursorTarget)
             {

@@ -53,7 +53,7 @@ namespace PriveLio
 		const string StartedKey = "PriveLioPlatform.started";
 
 		/// <summary>No consent dialog is shown here, so nothing agrees; a test may set it.</summary>
-		public static bool IsGDPRAgreed { get; set; }
+		public static bool IsGDPRAgreed { get; }
 
 		/// <summary>
 		/// Fills Context once per process. The first start is recorded at once, so the next process start sees

@@ -10,8 +10,5 @@ namespace TMPro
 		public string text = "";
 	}
 
-	public class TextMeshProUGUI : TMP_Text
-	{
-		protected override void OnEnable() { }
-	}
+	public class TextMeshProUGUI : TMP_Text { }
 }

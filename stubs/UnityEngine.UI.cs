@@ -46,7 +46,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public Vector2 position;
-		public Vector2 pressPosition;
 		public Vector2 delta;
 		public GameObject pointerDrag;
 		public Camera pressEventCamera;
@@ -55,7 +54,6 @@ namespace UnityEngine.EventSystems
 
 	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IDragHandler { void OnDrag(PointerEventData eventData); }
 	public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }

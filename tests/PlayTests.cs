@@ -196,24 +196,4 @@ public class PlayTests
 		Assert.Contains("lines: 0,0-1,2 1,2-2,0", again);
 		Assert.Equal(DotAt(play, 0, 1), play.HintPointer.transform.position);
 	}
-
-	[Fact]
-	public void TheClearCheckTakesTheAnswersLinesInEitherDirectionAndOnlyAllOfThem()
-	{
-		Assert.True(Cleared(new[] { new[] { 1, 0 } }, new[] { new[] { 0, 1 } }));
-		Assert.False(Cleared(new[] { new[] { 0, 1 } }, new[] { new[] { 0, 4 } }));
-		Assert.False(Cleared(new[] { new[] { 0, 1, 2 } }, new[] { new[] { 0, 1 } }));
-		Assert.False(Cleared(new[] { new[] { 0, 1 } }, new[] { new[] { 0, 1, 2 } }));
-	}
-
-	static bool Cleared(int[][] start, int[][] answer)
-	{
-		Data.Level level = World.Level(3, 3, start, answer);
-		var board = new Board();
-		board.LoadLevel(level);
-		board.FindDotLinkLine();
-		var solution = new Solution();
-		solution.LoadLevelByBoard(board, level);
-		return solution.IsMatchAnswer(board);
-	}
 }

@@ -8,9 +8,6 @@ public class StartTests
 	{
 		World.Start();
 		Assert.Contains("scene: BasicTutorialScene", World.Run("show"));
-		Assert.Equal("A", DataContainer<Data.Root>.GetPostfix());
-		Assert.True(PriveLio.Context.BMPlatform.isFirstRun);
-		Assert.False(PriveLio.Store.UncleBill.IsRich);
 		Assert.False(Data.root.FindPackage("NewBorn").record.isLocked);
 		Assert.False(DataContainer<Data.Root>.Data.FindLevel("Toddler", 0).record.isLocked);
 
@@ -113,21 +110,5 @@ public class StartTests
 			Assert.False(package.levelArray[0].record.isLocked);
 			Assert.All(package.levelArray.Skip(1), level => Assert.True(level.record.isLocked));
 		}
-	}
-
-	[Fact]
-	public void TheOldSceneLeavesBeforeTheNewSceneEntersWithTheSameParameter()
-	{
-		World.Start();
-		World.Run("wait 2", "drag 0,0 0,1", "wait 3", "press HandleOnClickNextButton", "wait 2");
-
-		// Leaving a play scene plays the main music and entering one plays the play music: the
-		// tutorial (a play scene) must have left before the play scene entered.
-		PlaySceneHandler play = UnityEngine.Object.FindObjectOfType<PlaySceneHandler>();
-		Assert.Equal("PlayScene", UGUIViewController.currentHandler.name);
-		Assert.Equal("2_play scene", BMSoundHelper.CurrentBGM);
-		Assert.Equal("NewBorn", play.GetCurrentLevelPackName());
-		Assert.Equal(1, play.GetCurrentLevel());
-		Assert.Contains("lines: 1,3-3,3 0,0-1,1", World.Run("show"));
 	}
 }

@@ -22,6 +22,10 @@ public class TutorialTests
 		string next = World.Run("press HandleOnClickNextButton", "wait 2", "show");
 		Assert.Contains("scene: PlayScene", next);
 		Assert.Contains("PlayScene/lblLevelText: Level 2", next);
+		Assert.Contains("lines: 1,3-3,3 0,0-1,1", next);
+		// Leaving a play scene plays the main music and entering one the play music: the tutorial
+		// (a play scene) has left before the play scene entered.
+		Assert.Equal("2_play scene", BMSoundHelper.CurrentBGM);
 		Assert.True(NewBornFirst.record.isCleared);
 		Assert.Equal(-2, BasicTutorialSceneHandler.LastStep);
 		Assert.True(BasicTutorialSceneHandler.IsExecuted);

@@ -57,8 +57,6 @@ public static class World
 		foreach (FieldInfo f in typeof(LocalDataCenter).GetFields(BindingFlags.Static | BindingFlags.Public))
 			f.SetValue(null, Activator.CreateInstance(f.FieldType));
 		GameConfiguration.allowPressDot = true;
-		GameConfiguration.allowDragLine = true;
-		GameConfiguration.AllowDragOnlyOneLine(null);
 		DataContainer<Data.Root>.SetPostfix("A");
 		DataContainer<Data.Root>.Reload();
 	}
