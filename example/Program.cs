@@ -56,6 +56,7 @@ public static class Program
 		("PackageEditScene", "scrollRootDst." + Prototype + ".containerType", (int)Dradarex.UnityCommon.CONTAINER_TYPE.TYPE_2),
 		// The store popup's first build reads its list's item limit before setting it.
 		("StorePopup", "scrollRoot.infiniteScroll.limited.max", 5),
+		("LevelScene", "scrollRoot.infiniteScroll.direction", InfiniteScroll.Direction.Horizontal),
 	};
 
 	public static int Main(string[] args)
@@ -119,6 +120,7 @@ public static class Program
 			case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
 			case "press": Press(words[1], words.Skip(2).ToArray()); Wait(FrameTime); break;
 			case "drag": Drag(Point(words[1]), Point(words[2])); break;
+			case "swipe": Swipe(words[1]); break;
 			case "back": Engine.PressKey(KeyCode.Escape); Wait(FrameTime); break;
 			case "pause": Engine.Broadcast("OnApplicationPause", true); Wait(FrameTime); break;
 			case "resume": Engine.Broadcast("OnApplicationPause", false); Wait(FrameTime); break;
@@ -230,6 +232,29 @@ public static class Program
 	}
 
 	#endregion
+
+	/// <summary>A finger drags the top view's scroll list a screen's width to the left (the next page) or right, and lets go.</summary>
+	static void Swipe(string way)
+	{
+		SnapScrollRect list = TopView()?.GetComponentInChildren<SnapScrollRect>();
+		if (list == null) { Console.WriteLine("no scroll list"); return; }
+		Vector2 start = list.transform.position;
+		Vector2 end = start + new Vector2(way == "left" ? -Screen.width : Screen.width, 0);
+		var data = new PointerEventData(null) { position = start };
+		list.OnInitializePotentialDrag(data);
+		list.OnBeginDrag(data);
+		const int steps = 12;
+		for (int i = 1; i <= steps; i++)
+		{
+			Vector2 next = Vector2.Lerp(start, end, i / (float)steps);
+			data.delta = next - data.position;
+			data.position = next;
+			list.OnDrag(data);
+			Wait(FrameTime);
+		}
+		list.OnEndDrag(data);
+		Wait(FrameTime);
+	}
 
 	static void Show()
 	{

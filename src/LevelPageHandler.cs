@@ -24,6 +24,14 @@ public class LevelPageHandler : ScrollItem
 		}
 	}
 
+	/// <summary>
+	/// Pages sit side by side, each as wide as the screen, as the package scene's pages are.
+	/// </summary>
+	public override float GetVirtualLength(int index)
+	{
+		return SingletonMonoBehaviour<UGUIRoot>.Instance.alwaysOnHandler.rtfmStretchedCameraSpace.rect.width;
+	}
+
 	public override void UpdateItemImpl(int page)
 	{
 		LevelSceneHandler sceneHandler = GetComponentInParent<LevelSceneHandler>();

@@ -99,6 +99,27 @@ public class PackageLevelTests
 	}
 
 	[Fact]
+	public void ASwipeTurnsTheLevelScenesPageOfTwentyLevels()
+	{
+		OnMainScene();
+		// Data set C holds 31 levels in Toddler.
+		World.Run("press OnClickDataSelector", "press OnClickDataSelector");
+		Unlock("Toddler");
+		string page0 = World.Run("press HandleOnClickPackageButton", "wait 1", "press HandleOnClickPackage #2", "wait 1", "show");
+		Assert.Contains("LevelScene/LevelScene shows objRightArrow\n", page0);
+		Assert.Contains("LevelScene/Level20 shows", page0);
+		Assert.DoesNotContain("Level21", page0);
+
+		string page1 = World.Run("swipe left", "wait 1", "show");
+		Assert.Contains("LevelScene/LevelScene shows objLeftArrow\n", page1);
+		Assert.Contains("LevelScene/Level21 shows", page1);
+		Assert.Contains("LevelScene/Level31 shows", page1);
+		Assert.DoesNotContain("Level20", page1);
+
+		Assert.Contains("LevelScene/Level20 shows", World.Run("swipe right", "wait 1", "show"));
+	}
+
+	[Fact]
 	public void TheTutorialPackagesFirstLevelBeginsTheTutorialWhileUncleared()
 	{
 		OnMainScene();
