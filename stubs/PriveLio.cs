@@ -52,7 +52,7 @@ namespace PriveLio
 	{
 		const string StartedKey = "PriveLioPlatform.started";
 
-		/// <summary>No consent dialog is shown here, so nothing agrees; a test may set it.</summary>
+		/// <summary>No consent dialog is shown here, so nothing agrees.</summary>
 		public static bool IsGDPRAgreed { get; }
 
 		/// <summary>
