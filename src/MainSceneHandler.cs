@@ -320,6 +320,7 @@ public class MainSceneHandler : UGUIScene {
 
     void UpdateMark()
     {
+        LocalDataCenter.notifyByMark.UpdateDailyButtonMark(dailyButtonMark);
     }
 
 

@@ -232,8 +232,8 @@ public class PackageSceneHandler : UGUIScene
 		PlayerPrefsHelper.intValue[localKey] = 0;
 		widgetHandler.UpdateItem();
 
-		// When IsAvailable reports true the handler returns instead of entering the level scene.
-		if (UnlockPackagePopupHandler.IsAvailable(package)) 
+		// A locked package opens the unlock popup instead of entering the level scene.
+		if (UnlockPackagePopupHandler.OpenUnlockPackagePopup(package, widgetHandler)) 
 			return;
 		
 		LevelSceneHandler.ChangeToLevelScene(packageName);

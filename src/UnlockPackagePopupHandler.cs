@@ -1,5 +1,6 @@
 using UnityEngine;
 using PriveLio;
+using PriveLio.Diagnostics;
 using TMPro;
 
 public class UnlockPackagePopupHandler : UGUIPopup
@@ -86,6 +87,23 @@ public class UnlockPackagePopupHandler : UGUIPopup
 
     public void HandleOnClickUnlockButton()
     {
+        if (this.__shopItem == null)
+        {
+            Debugger.Log("buy failed. shopItem is null");
+            return;
+        }
+
+        StoreService.ProcessBuyItem(
+            this.__shopItem,
+            (bool success) =>
+            {
+                if (success == false)
+                    return;
+
+                LocalDataCenter.packageUnlocker.UpdatePackageLockingStatus();
+                this.__widgetHandler.UpdateItem();
+                this.Close();
+            });
     }
 
     public void HandleOnClickCloseButton()

@@ -63,6 +63,21 @@ public class DailyTests
 	}
 
 	[Fact]
+	public void TheDailyButtonsMarkShowsUntilTheButtonIsPressedThatDay()
+	{
+		World.Start();
+		World.Restart();
+		Assert.Contains("MainScene shows dailyButtonMark", World.Run("show"));
+		Assert.DoesNotContain("dailyButtonMark", World.Run("press HandleOnClickDailyPuzzleButton", "show"));
+		World.Restart();
+		Assert.DoesNotContain("dailyButtonMark", World.Run("show"));
+
+		UnityEngine.PlayerPrefs.DeleteKey("key.newcontent.daily.clicked" + System.DateTime.Now.ToString("yyyy/MM/dd"));
+		World.Restart();
+		Assert.Contains("MainScene shows dailyButtonMark", World.Run("show"));
+	}
+
+	[Fact]
 	public void ClearingTodaysPuzzleGrantsAHintAndOffersTheSecondAfterWhichTheRunEnds()
 	{
 		OpenDailyPopup();

@@ -62,11 +62,18 @@ public class PackageLevelTests
 	}
 
 	[Fact]
-	public void AnUnlockedPackageOpensItsLevelsAndALockedOneStays()
+	public void ALockedPackageOffersItsUnlockPopupAndAnUnlockedOneOpensItsLevels()
 	{
 		OnMainScene();
 		string locked = World.Run("press HandleOnClickPackageButton", "wait 1", "press HandleOnClickPackage #2", "wait 1", "show");
 		Assert.Contains("scene: PackageScene", locked);
+		Assert.Contains("popups: UnlockPackagePopup", locked);
+		Assert.Contains("UnlockPackagePopup/lblStarCount: 2", locked);
+		Assert.Contains("UnlockPackagePopup/lblPrice: $0.99", locked);
+
+		Assert.Contains("popups: UnlockPackagePopup", World.Run("press HandleOnClickUnlockButton", "wait 1", "show"));
+		Assert.True(Package("Toddler").record.isLocked);
+		Assert.Contains("popups: \n", World.Run("press HandleOnClickCloseButton", "wait 1", "show"));
 
 		string levels = World.Run("press HandleOnClickPackage #1", "wait 1", "show");
 		Assert.Contains("scene: LevelScene", levels);
