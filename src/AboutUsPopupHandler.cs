@@ -126,7 +126,7 @@ public class AboutUsPopupHandler : UGUIPopup
         // Loops(-1) repeats forever, so this sequence must be killed in Clear or it outlives the
         // popup.
         Sequence seq = new Sequence(new SequenceParms().Loops(-1));
-        seq.Append(HOTween.To(sprStudioL, 0.2f, "color", new Color(sprStudioL.color.r, sprStudioL.color.g, sprStudioL.color.b, 1.0f)));
+        seq.Append(HOTween.To(sprStudioL, 0.2f, "color", new Color(sprStudioL.color.r, sprStudioL.color.g, sprStudioL.color.b, 0.0f)));
         seq.Append(HOTween.To(sprStudioL, 0.2f, "color", new Color(sprStudioL.color.r, sprStudioL.color.g, sprStudioL.color.b, 1.0f)));
         seq.Play();
 

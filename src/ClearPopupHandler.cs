@@ -127,7 +127,7 @@ public class ClearPopupHandler : UGUIPopup
 		{
 			Wallet.Gain("clearpoint", 2);
 			Wallet.Save();
-			valClearPoint = 0;
+			valClearPoint = allCount;
 			UpClearPoint = 1;
 
 		}

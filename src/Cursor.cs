@@ -106,8 +106,7 @@ public class Cursor : CachedMonoBehaviour {
     private float? __worldPosZ;
 
     /// <summary>
-    /// Both branches read Value, so reading this while __worldPosZ has no value throws
-    /// InvalidOperationException.
+    /// The cursor's own world z, read once and kept.
     /// </summary>
     public float WorldPosZ {
         get {
@@ -115,6 +114,7 @@ public class Cursor : CachedMonoBehaviour {
                 return __worldPosZ.Value;
             }
             else {
+                __worldPosZ = TfmCached.position.z;
                 return __worldPosZ.Value;
             }
         }

@@ -286,8 +286,9 @@ public class EditCtrl : PuzzleCtrl
         }
         
         // When a hint ends where the next one starts, the earlier one is moved to the end so the
-        // chain is replayed in order.
-        for(int m = 0 ; m < hintDatalist.Count -1 ; m++)
+        // chain is replayed in order. The hint that slides into slot m is checked too, unless the
+        // next one is the hint just moved; hints that form a cycle stop after Count * Count moves.
+        for(int m = 0, moved = 0 ; m < hintDatalist.Count -1 ; m++)
         {
             //만약, 현재 목적지 index에 붙어 있는 선이 다른 index의 시작점이 되었을 경우는 순차적 정렬을 시행한다.
             if(hintDatalist[m].dstDotIndex == hintDatalist[m + 1].scrDotIndex)
@@ -297,6 +298,7 @@ public class EditCtrl : PuzzleCtrl
 
                 hintDatalist.Remove(hintDatalist[m]);
                 hintDatalist.Add(hint_data_index);
+                if (m < hintDatalist.Count - 2 && ++moved < hintDatalist.Count * hintDatalist.Count) m--;
             }
         }
 
@@ -317,9 +319,9 @@ public class EditCtrl : PuzzleCtrl
                 // the reNewIndex == 0 test keeps the first hit (a free dot 0 is passed over for a later one).
                 int reNewIndex = 0;
                 
-                for(int l = 0 ; l < x1 ; l++)
+                for(int l = 0 ; l < y1 ; l++)
                 {
-                    for(int k = 0 ; k < y1 ; k++)
+                    for(int k = 0 ; k < x1 ; k++)
                     {
                         int pos = board.dotArray[l , k].connectedLineList.Count;
                         if(pos == 0 && reNewIndex == 0)

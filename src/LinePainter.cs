@@ -47,8 +47,8 @@ public class LinePainter : MonoBehaviour
     Material MakeMaterial()
     {
         string shader = string.Empty;
-        // Only indexes 0, -1 and -2 pick a shader; from the fourth line on the name stays empty.
-        switch (__index)
+        // The three shaders take turns: indexes 0, -1 and -2, then -3, -4 and -5 again, and so on.
+        switch (__index % 3)
         {
             case 0:
                 shader = "Mobile/Unlit (Supports Lightmap)";

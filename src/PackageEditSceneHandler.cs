@@ -193,11 +193,13 @@ public class PackageEditSceneHandler : UGUIScene
 
         for (int i = this.toBeInsertedList.Count - 1; i > -1; i--)
         {
-            newLevelList.Insert(index, toBeInsertedList[i]);
+            // A copy goes in, so renumbering it leaves the top package's level as it was.
+            newLevelList.Insert(index, toBeInsertedList[i].Copy());
         }
 
         // insert 했으므로, list 를 비울 수 있다.
         this.toBeInsertedList.Clear();
+        SetAllTopContainerAsInactive();
 
 
         // index를 설정한다.

@@ -279,6 +279,7 @@ public class PackageWidgetHandler : ScrollItem
 			BtnHint_seq.Clear();
 			HOTween.Complete (BtnHint_seq);
 			HOTween.Kill (BtnHint_seq);
+			BtnHint_seq = null;
 		}
 
 		
@@ -290,16 +291,14 @@ public class PackageWidgetHandler : ScrollItem
 	{
 		HOTween.Complete (go.name);
 		Vector3 tmpvcDefalut = new Vector3 (0.899f, 0.899f, 0.899f);
-		// The sequence is created only once and each call appends another tween to it while it
-		// still exists.
+		// The sequence and its one tween are made only while there is none; a stop drops it.
 		if (BtnHint_seq == null) 
 		{
 			// Loops (-1) repeats forever; with Yoyo the scale moves 0.899 to about 0.944 and back
 			// over 0.8 s each way.
 			BtnHint_seq = new Sequence(new SequenceParms ().Loops (-1));
-
+			BtnHint_seq.Append(HOTween.To(go.transform, 0.8f, new TweenParms ().Prop ("localScale", tmpvcDefalut * 1.05f)));
 		}
-		BtnHint_seq.Append(HOTween.To(go.transform, 0.8f, new TweenParms ().Prop ("localScale", tmpvcDefalut * 1.05f)));
 		BtnHint_seq.loopType = Holoville.HOTween.LoopType.Yoyo;
 		BtnHint_seq.Play ();
 

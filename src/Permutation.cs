@@ -14,9 +14,8 @@ public static class Permutation
             return null;
         }
 
-        // Lists of 0, 1 or 2 items come back as a single entry holding the input list itself, left
-        // unsorted and without the other orderings.
-        if (list.Count < 3)
+        // Lists of 0 or 1 items come back as a single entry holding the input list itself.
+        if (list.Count < 2)
         {
             return new List<List<T>>{ list };
         }

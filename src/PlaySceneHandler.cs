@@ -356,8 +356,9 @@ public partial class PlaySceneHandler : UGUIScene {
         }
 
         // A move whose target is where the following move starts is shifted to the end of the
-        // list.
-        for (int v = 0; v < hintDatalist.Count - 1; v++)
+        // list. The move that slides into slot v is checked too, unless the next one is the move
+        // just shifted; moves that form a cycle stop after Count * Count shifts.
+        for (int v = 0, shifted = 0; v < hintDatalist.Count - 1; v++)
         {
             if (hintDatalist[v].dstDotIndex == hintDatalist[v + 1].scrDotIndex)
             {
@@ -365,6 +366,7 @@ public partial class PlaySceneHandler : UGUIScene {
                 dataCpy = hintDatalist[v];
                 hintDatalist.Remove(hintDatalist[v]);
                 hintDatalist.Add(dataCpy);
+                if (v < hintDatalist.Count - 2 && ++shifted < hintDatalist.Count * hintDatalist.Count) v--;
             }
         }
         // 왕복운동의 문제 해결
@@ -380,12 +382,12 @@ public partial class PlaySceneHandler : UGUIScene {
                 int width = puzzleCtrl.board.width;
                 int height = puzzleCtrl.board.height;
                 int backupEmptyIndex= 0;
-                for (int i = 0; i < width; i++) {
-                    for (int k = 0; k < height; k++) {
+                for (int i = 0; i < height; i++) {
+                    for (int k = 0; k < width; k++) {
                         int LineCount_Big = puzzleCtrl.board.dotArray[i, k].connectedLineList.Count;
                         if(LineCount_Big == 0 && backupEmptyIndex == 0)
                         {
-                            backupEmptyIndex = i * height + width;
+                            backupEmptyIndex = i * width + k;
                             break;
                         }
                     }

@@ -317,11 +317,10 @@ public class PuzzleCtrl : MonoBehaviour
             {
                 if (playScene.isReplay == false)
                 {
-                    // StopCoroutine with a fresh enumerator does not stop an earlier run.
-                    // Reloading a gift level while the box coroutine is pending can start a second
-                    // one.
-                    StopCoroutine(CoStartGiftBoxAct());
-                    StartCoroutine(CoStartGiftBoxAct());
+                    // Started and stopped by name, so reloading a gift level while the box coroutine
+                    // is pending stops the earlier run.
+                    StopCoroutine("CoStartGiftBoxAct");
+                    StartCoroutine("CoStartGiftBoxAct");
                 }
             }
         }

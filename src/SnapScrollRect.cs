@@ -155,10 +155,10 @@ public class SnapScrollRect : ScrollRect
 							eventData.position = __dragStartedPos;
 							__accumulated = Vector2.zero;
 		
-							enabled = false; // 일단 스크롤 꺼버리고
-		
-							// 새로운 드래그 시작
+							// 새로운 드래그 시작 (ends while still enabled, so the release and its snap are set)
 							OnEndDrag (eventData);
+
+							enabled = false; // 일단 스크롤 꺼버리고
 							// Redirects the EventSystem's later drag events to the parent.
 							eventData.pointerDrag = Parent.gameObject;
 							Parent.OnInitializePotentialDrag (eventData);

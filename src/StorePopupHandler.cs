@@ -79,14 +79,14 @@ public class StorePopupHandler : UGUIPopup
 
         SingletonMonoBehaviour<UGUIRoot>.Instance.ShowIndicatorWithMessage("Loading...");
 
-        // A refresh runs only when restore fails; the popup is unlocked in both cases.
+        // The rows are refreshed and the popup is unlocked whether restore succeeds or fails.
         StoreService.ProcessRestoreAllPurchases((bool success) =>
         {
             if (success == false)
             {
                 Debugger.Log("resotre failed");
-                this.DoDataExchange();
             }
+            this.DoDataExchange();
 
             this.UnlockImpl();
 

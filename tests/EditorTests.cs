@@ -120,6 +120,15 @@ public class EditorTests
 			new[] { new[] { 6, 2 }, new[] { 0, 8 }, new[] { 3, 5 } });
 
 		Assert.Equal("6>1 0>6 1>0", Moves(edit.editCtrl.CalculateInitialPoint(swap, 10, out int swapped)));
+
+		// On 2 wide and 3 high: 0-1 and 4-5 swap their ends 0 and 4; the first row is taken, so dot 2 is free.
+		Data.Level tall = World.Level(2, 3, new[] { new[] { 0, 1 }, new[] { 4, 5 } }, new[] { new[] { 4, 1 }, new[] { 0, 5 } });
+		Assert.Equal("4>2 0>4 2>0", Moves(edit.editCtrl.CalculateInitialPoint(tall, 10, out int tallSwapped)));
+
+		// A chain 0>1, 1>2, 2>5 (onto the end of 3-5) is played from its far end, each move once its target is left.
+		Data.Level chain = World.Level(3, 3, new[] { new[] { 0, 6 }, new[] { 1, 7 }, new[] { 2, 8 }, new[] { 3, 5 } },
+			new[] { new[] { 1, 6 }, new[] { 2, 7 }, new[] { 5, 8 }, new[] { 3, 5 } });
+		Assert.Equal("2>5 1>2 0>1", Moves(edit.editCtrl.CalculateInitialPoint(chain, 10, out int chained)));
 	}
 
 	#endregion
@@ -200,6 +209,8 @@ public class EditorTests
 		Assert.Equal("I0 T1 T2 I3 I4 I5", Cells(editor.scrollRootDst));
 		Assert.Equal(new[] { "0", "2", "3", "1", "2", "3" }, editor.dstPackage.levelArray.Select(l => l.key.Split('.')[3]));
 		Assert.Empty(editor.toBeInsertedList);
+		// The top package keeps its levels numbered in place.
+		Assert.Equal("T0 T1 T2 T3", Cells(editor.scrollRootSrc));
 	}
 
 	#endregion
