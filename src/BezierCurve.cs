@@ -5,16 +5,16 @@ public static class BezierCurve
 {
 	public static void GetBezierCurve(Vector3 A , Vector3 B, Vector3 C, Vector3 D, List<Vector3> allRopeSections)
 	{
-		float t = 0.1f;
+		float step = 0.1f;
 		
 		allRopeSections.Clear();
 		
 		// Samples t at 0, 0.1, 0.2 and so on; float steps may stop just under 1, so D is always
 		// added to end the curve exactly.
-		for (float i = 0 ; i <= 1 ; i += t)
+		for (float t = 0 ; t <= 1 ; t += step)
 		{
 			
-			Vector3 newPos = DeCasteljausAlgorithm(A,B,C,D,i);
+			Vector3 newPos = DeCasteljausAlgorithm(A,B,C,D,t);
 			allRopeSections.Add(newPos);
 		}
 		allRopeSections.Add(D);
@@ -34,7 +34,6 @@ public static class BezierCurve
 		Vector3 P = oneMinusT * Q + t * R;
 		Vector3 T = oneMinusT * R + t * S;
 		
-		Vector3 U = oneMinusT * P + t * T;
-		return U;
+		return oneMinusT * P + t * T;
 	}
 }

@@ -14,7 +14,7 @@ public class Board {
     /// </summary>
     public Dot[,] dotArray;
     public List<Line> allLineList = new List<Line>();
-    private List<Line> createdListAtThisTime = new List<Line>();
+    private List<Line> connectedLineBuffer = new List<Line>();
 
     public MyLevelData loadedLevel;
     
@@ -54,11 +54,11 @@ public class Board {
         height = level.height;
         width = level.width;
 
-        for (int randomCreateTime = 0; randomCreateTime < level.height; randomCreateTime++) {
-            for (int y = 0; y < level.width; y++) {
+        for (int row = 0; row < level.height; row++) {
+            for (int column = 0; column < level.width; column++) {
                 // The outer counter is the row (y) and the inner one is the column (x), so each
                 // Dot gets (column, row).
-                dotArray[randomCreateTime, y] = new Dot(y, randomCreateTime);
+                dotArray[row, column] = new Dot(column, row);
             }
         }
         // This replaces the list that Clear emptied. connectedLineList is not filled here; call
@@ -71,45 +71,43 @@ public class Board {
     /// </summary>
     public void FindDotLinkLine()
     {
-        int x = 0;
-        int y = 0;
+        int row = 0;
+        int column = 0;
         // allLineList의 모든 아이템의 시작, 도착점의 연결정보를 초기화해준다.
         foreach (Dot dot in dotArray) dot.connectedLineList.Clear();
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++)
+        for (int i = 0; i < allLineList.Count; i++)
         {
-            allLineList[randomCreateTime].dot1.connectedLineList.Clear();
-            allLineList[randomCreateTime].dot2.connectedLineList.Clear();
+            allLineList[i].dot1.connectedLineList.Clear();
+            allLineList[i].dot2.connectedLineList.Clear();
         }
 
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++)
+        for (int i = 0; i < allLineList.Count; i++)
         {
             // dot1 정보를 셋업한다.
-            x = allLineList[randomCreateTime].dot1.y;
-            // Dot.y is the row and Dot.x the column, so x and y here hold array indices, not
-            // coordinates.
-            y = allLineList[randomCreateTime].dot1.x;
+            row = allLineList[i].dot1.y;
+            column = allLineList[i].dot1.x;
             // A line is only linked when its endpoint is equal to the grid dot at that cell. The
             // Contains check stops a line being added twice.
-            if (dotArray[x,y]==allLineList[randomCreateTime].dot1 && !dotArray[x,y].connectedLineList.Contains(allLineList[randomCreateTime]))
+            if (dotArray[row,column]==allLineList[i].dot1 && !dotArray[row,column].connectedLineList.Contains(allLineList[i]))
             {
-                dotArray[x, y].connectedLineList.Add(allLineList[randomCreateTime]);
+                dotArray[row, column].connectedLineList.Add(allLineList[i]);
             }
 
             // dot2 정보를 셋업한다.
-            x = allLineList[randomCreateTime].dot2.y;
-            y = allLineList[randomCreateTime].dot2.x;
-            if (dotArray[x,y]==allLineList[randomCreateTime].dot2 && !dotArray[x, y].connectedLineList.Contains(allLineList[randomCreateTime]))
+            row = allLineList[i].dot2.y;
+            column = allLineList[i].dot2.x;
+            if (dotArray[row,column]==allLineList[i].dot2 && !dotArray[row, column].connectedLineList.Contains(allLineList[i]))
             {
-                dotArray[x, y].connectedLineList.Add(allLineList[randomCreateTime]);
+                dotArray[row, column].connectedLineList.Add(allLineList[i]);
             }
         }
         Debug.Log("board.allLineList :" + allLineList.Count);
     }
     public void VisibleAllLineList()
     {
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++)
+        for (int i = 0; i < allLineList.Count; i++)
         {
-            allLineList[randomCreateTime].lineObject.gameObject.SetActive(true);
+            allLineList[i].lineObject.gameObject.SetActive(true);
         }
     }
     /// <summary>
@@ -122,9 +120,9 @@ public class Board {
         height = level.height;
         width = level.width;
 
-        for (int randomCreateTime = 0; randomCreateTime < level.height; randomCreateTime++) {
-            for (int y = 0; y < level.width; y++) {
-                dotArray[randomCreateTime, y] = new Dot(y, randomCreateTime);
+        for (int row = 0; row < level.height; row++) {
+            for (int column = 0; column < level.width; column++) {
+                dotArray[row, column] = new Dot(column, row);
             }
         }
         allLineList = DrawAnswerLine(level);
@@ -137,11 +135,11 @@ public class Board {
     public List<Line> LoadAllSplitLineList(List<Line> list) {
         List<Line> retLineList = new List<Line>();
 
-        for (int randomCreateTime = 0; randomCreateTime < list.Count; randomCreateTime++) {
-            Line currentLine = list[randomCreateTime];
+        for (int i = 0; i < list.Count; i++) {
+            Line currentLine = list[i];
             List<Line> splitLineList = currentLine.SplitToLine(this, true);
-            for (int y = 0; y < splitLineList.Count; y++) {
-                splitLineList[y].ColorIndex = currentLine.ColorIndex;
+            for (int j = 0; j < splitLineList.Count; j++) {
+                splitLineList[j].ColorIndex = currentLine.ColorIndex;
             }
             if (splitLineList.Count < 2) {
                 retLineList.Add(currentLine);
@@ -158,14 +156,14 @@ public class Board {
 
     private List<Line> DrawInitialLine(MyLevelData level) {
         List<Line> initialLineList = new List<Line>();
-        for (int randomCreateTime = 0; randomCreateTime < level.startPointArray.Length; randomCreateTime++) {
-            MyDrawPoint drawPoint = level.startPointArray[randomCreateTime];
-            int pairPercent = drawPoint.value;
+        for (int i = 0; i < level.startPointArray.Length; i++) {
+            MyDrawPoint drawPoint = level.startPointArray[i];
+            int colorIndex = drawPoint.value;
             int[] arr = drawPoint.drawPointArray;
 
             // A path of n points gives n-1 segments. A path with one point or none adds nothing.
-            for (int y = 0; y < arr.Length - 1; y++) {
-                initialLineList.Add(AddLineInternal(arr[y], arr[y + 1], pairPercent));   
+            for (int j = 0; j < arr.Length - 1; j++) {
+                initialLineList.Add(AddLineInternal(arr[j], arr[j + 1], colorIndex));   
             }
         }
         return initialLineList;
@@ -173,13 +171,13 @@ public class Board {
 
     public List<Line> DrawPointToLine(MyDrawPoint[] drawPointArray, bool split) {
         List<Line> initialLineList = new List<Line>();
-        for (int randomCreateTime = 0; randomCreateTime < drawPointArray.Length; randomCreateTime++) {
-            MyDrawPoint drawPoint = drawPointArray[randomCreateTime];
-            int pairPercent = drawPoint.value;
+        for (int i = 0; i < drawPointArray.Length; i++) {
+            MyDrawPoint drawPoint = drawPointArray[i];
+            int colorIndex = drawPoint.value;
             int[] arr = drawPoint.drawPointArray;
 
-            for (int y = 0; y < arr.Length - 1; y++) {
-                initialLineList.Add(AddLineInternal(arr[y], arr[y + 1], pairPercent));   
+            for (int j = 0; j < arr.Length - 1; j++) {
+                initialLineList.Add(AddLineInternal(arr[j], arr[j + 1], colorIndex));   
             }
         }
 
@@ -192,8 +190,8 @@ public class Board {
     /// </summary>
     public MyDrawPoint[] LineToDrawPoint(List<Line> lineList) {
         List<MyDrawPoint> drawPointList = new List<MyDrawPoint>();
-        for (int randomCreateTime = 0; randomCreateTime < lineList.Count; randomCreateTime++) {
-            Line line = lineList[randomCreateTime];
+        for (int i = 0; i < lineList.Count; i++) {
+            Line line = lineList[i];
             MyDrawPoint drawPoint = new MyDrawPoint() {
                 drawPointArray = new int[] {
                     line.dot1.y * this.width + line.dot1.x,
@@ -208,13 +206,13 @@ public class Board {
 
     public List<Line> DrawAnswerLine(MyLevelData level) {
         List<Line> initialLineList = new List<Line>();
-        for (int randomCreateTime = 0; randomCreateTime < level.answerPointArray.Length; randomCreateTime++) {
-            MyDrawPoint drawPoint = level.answerPointArray[randomCreateTime];
-            int pairPercent = drawPoint.value;
+        for (int i = 0; i < level.answerPointArray.Length; i++) {
+            MyDrawPoint drawPoint = level.answerPointArray[i];
+            int colorIndex = drawPoint.value;
             int[] arr = drawPoint.drawPointArray;
 
-            for (int y = 0; y < arr.Length - 1; y++) {
-                initialLineList.Add(AddLineInternal(arr[y], arr[y + 1], pairPercent));
+            for (int j = 0; j < arr.Length - 1; j++) {
+                initialLineList.Add(AddLineInternal(arr[j], arr[j + 1], colorIndex));
             }
         }
         return initialLineList;
@@ -232,7 +230,6 @@ public class Board {
         int dot2X = oneIndex2 % width;
         int dot2Y = oneIndex2 / width;
         Dot dot2 = dotArray[dot2Y, dot2X];
-        Line line = new Line(dot1, dot2, this, value);
         return new Line(dot1, dot2, this, value);
     }
 
@@ -241,7 +238,7 @@ public class Board {
     /// returns hint data for that merge. Returns false when the lines share no endpoint or the
     /// merged line would clash with the board.
     /// </summary>
-    public bool ReverseStepInEditor(Line lineToSplit1, Line lineToSplit2, out MyHintData hintData) {
+    public bool ReverseStepInEditor(Line lineToMerge1, Line lineToMerge2, out MyHintData hintData) {
         MyHintData newHintData = new MyHintData();
         hintData = null;
 
@@ -251,25 +248,25 @@ public class Board {
 
         // Equals compares coordinates, so the lines only need endpoints at the same cell, not the
         // same instance.
-        if (lineToSplit1.dot1.Equals(lineToSplit2.dot1)) {
-            targetDot = lineToSplit1.dot1;
-            dot1 = lineToSplit1.dot2;
-            dot2 = lineToSplit2.dot2;
+        if (lineToMerge1.dot1.Equals(lineToMerge2.dot1)) {
+            targetDot = lineToMerge1.dot1;
+            dot1 = lineToMerge1.dot2;
+            dot2 = lineToMerge2.dot2;
         }
-        else if (lineToSplit1.dot1.Equals(lineToSplit2.dot2)) {
-            targetDot = lineToSplit1.dot1;
-            dot1 = lineToSplit1.dot2;
-            dot2 = lineToSplit2.dot1;
+        else if (lineToMerge1.dot1.Equals(lineToMerge2.dot2)) {
+            targetDot = lineToMerge1.dot1;
+            dot1 = lineToMerge1.dot2;
+            dot2 = lineToMerge2.dot1;
         }
-        else if (lineToSplit1.dot2.Equals(lineToSplit2.dot1)) {
-            targetDot = lineToSplit1.dot2;
-            dot1 = lineToSplit1.dot1;
-            dot2 = lineToSplit2.dot2;
+        else if (lineToMerge1.dot2.Equals(lineToMerge2.dot1)) {
+            targetDot = lineToMerge1.dot2;
+            dot1 = lineToMerge1.dot1;
+            dot2 = lineToMerge2.dot2;
         }
-        else if (lineToSplit1.dot2.Equals(lineToSplit2.dot2)) {
-            targetDot = lineToSplit1.dot2;
-            dot1 = lineToSplit1.dot1;
-            dot2 = lineToSplit2.dot1;
+        else if (lineToMerge1.dot2.Equals(lineToMerge2.dot2)) {
+            targetDot = lineToMerge1.dot2;
+            dot1 = lineToMerge1.dot1;
+            dot2 = lineToMerge2.dot1;
         }
         else {
             return false;
@@ -289,10 +286,10 @@ public class Board {
         // them, the merge is refused.
         List<Dot> dotListOnLine = line.SplitToDot(this, false);
    
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++) {
+        for (int i = 0; i < allLineList.Count; i++) {
             //현재 재구성하는 2개의 라인에 해당하는 건 제외한다.
-            Line currentLine = allLineList[randomCreateTime];
-            if (currentLine.IsMatch(lineToSplit1) || currentLine.IsMatch(lineToSplit2)) {
+            Line currentLine = allLineList[i];
+            if (currentLine.IsMatch(lineToMerge1) || currentLine.IsMatch(lineToMerge2)) {
                 continue;
             }
 
@@ -315,14 +312,14 @@ public class Board {
         //기울기가 같으면 안됨
 
 
-        if (Line.IsEqualInclination(lineToSplit1, lineToSplit2)) {
+        if (Line.IsEqualInclination(lineToMerge1, lineToMerge2)) {
             return false;
         }
 
         // Removes by endpoint match rather than reference, so copies with the same endpoints are
         // removed too.
-        allLineList.RemoveAll(line1 => line1.IsMatch(lineToSplit1));
-        allLineList.RemoveAll(line1 => line1.IsMatch(lineToSplit2));
+        allLineList.RemoveAll(line1 => line1.IsMatch(lineToMerge1));
+        allLineList.RemoveAll(line1 => line1.IsMatch(lineToMerge2));
         allLineList.Add(line);
 
         return true;
@@ -384,13 +381,13 @@ public class Board {
     }
 
     /// <summary>
-    /// Moves the releasedDot end of each line connected to the chosen end of line nums onto
+    /// Moves the releasedDot end of each line connected to the chosen end of line lineIndex onto
     /// FixedDot, then moves the visual to the midpoint, angle and length of the new endpoints. type
     /// 1 uses dot1's links; any other value uses dot2's.
     /// </summary>
-    private void LineFixedPos(int nums, Dot FixedDot, Dot releasedDot, int type)
+    private void LineFixedPos(int lineIndex, Dot FixedDot, Dot releasedDot, int type)
     {
-        Line currentLine = allLineList[nums];
+        Line currentLine = allLineList[lineIndex];
         // This placeholder is replaced by tempLine.lineObject before it is used.
         LineObject currentLineObject = new LineObject();
         int ColorIdx = 0;
@@ -398,11 +395,11 @@ public class Board {
         {
             for (int ix = 0; ix < currentLine.dot1.connectedLineList.Count; ix++)
             {
-                createdListAtThisTime.Add(currentLine.dot1.connectedLineList[ix]);
+                connectedLineBuffer.Add(currentLine.dot1.connectedLineList[ix]);
             }
-            for (int ix = 0; ix < createdListAtThisTime.Count; ix++)
+            for (int ix = 0; ix < connectedLineBuffer.Count; ix++)
             {
-                Line tempLine = createdListAtThisTime[ix];
+                Line tempLine = connectedLineBuffer[ix];
                 if (tempLine.dot2.Equals(releasedDot))
                 {
                     currentLineObject = tempLine.lineObject;
@@ -449,11 +446,11 @@ public class Board {
         {
             for (int ix = 0; ix < currentLine.dot2.connectedLineList.Count; ix++)
             {
-                createdListAtThisTime.Add(currentLine.dot2.connectedLineList[ix]);
+                connectedLineBuffer.Add(currentLine.dot2.connectedLineList[ix]);
             }
-            for (int ix = 0; ix < createdListAtThisTime.Count; ix++)
+            for (int ix = 0; ix < connectedLineBuffer.Count; ix++)
             {
-                Line tempLine = createdListAtThisTime[ix];
+                Line tempLine = connectedLineBuffer[ix];
                 if (tempLine.dot2.Equals(releasedDot))
                 {
                     currentLineObject = tempLine.lineObject;
@@ -495,7 +492,7 @@ public class Board {
             }
         }
         // Emptied so the next call does not process lines left over from this one.
-        createdListAtThisTime.Clear();
+        connectedLineBuffer.Clear();
     }
     /// <summary>
     /// Moves the first line found with an endpoint at releasedDot, together with that dot's
@@ -568,8 +565,8 @@ public class Board {
         List<Line> createdList;
         // Iterates over a copy because allLineList is changed inside the loop.
         List<Line> tempLineList = new List<Line>(allLineList);
-        for (int randomCreateTime = 0; randomCreateTime < tempLineList.Count; randomCreateTime++) {
-            Line line = tempLineList[randomCreateTime];
+        for (int i = 0; i < tempLineList.Count; i++) {
+            Line line = tempLineList[i];
             
             if (line.SplitToLine(this, releasedDotList, out createdList)) {
                 allLineList.Remove(line);
@@ -630,8 +627,8 @@ public class Board {
         List<Line> make;
         List<Line> tempLineList = new List<Line>(allLineList);
         List<Dot> releasedDotList =  this.CalculateReleasedDotList(this.allLineList);
-        for (int randomCreateTime = 0; randomCreateTime < tempLineList.Count; randomCreateTime++) {
-            Line line = tempLineList[randomCreateTime];
+        for (int i = 0; i < tempLineList.Count; i++) {
+            Line line = tempLineList[i];
             if (line.SplitToLine(this, releasedDotList, out make)) {
                 allLineList.Remove(line);
                 allLineList.AddRange(make);
@@ -643,8 +640,8 @@ public class Board {
         List<Line> make;
         List<Line> tempLineList = new List<Line>(list);
         List<Dot> releasedDotList =  this.CalculateReleasedDotList(list);
-        for (int randomCreateTime = 0; randomCreateTime < tempLineList.Count; randomCreateTime++) {
-            Line line = tempLineList[randomCreateTime];
+        for (int i = 0; i < tempLineList.Count; i++) {
+            Line line = tempLineList[i];
             if (line.SplitToLine(this, releasedDotList, out make)) {
                 list.Remove(line);
                 list.AddRange(make);
@@ -659,9 +656,9 @@ public class Board {
     private List<Dot> CalculateReleasedDotList(List<Line> lineList) {
         List<Dot> releasedDotList = new List<Dot>();
         Dictionary<Dot, int> innerOverlapCheckMap = new Dictionary<Dot, int>();
-           for (int randomCreateTime = 0; randomCreateTime < lineList.Count; randomCreateTime++) {
-                Dot currentDot1 = lineList[randomCreateTime].dot1;
-                Dot currentDot2 = lineList[randomCreateTime].dot2;
+           for (int i = 0; i < lineList.Count; i++) {
+                Dot currentDot1 = lineList[i].dot1;
+                Dot currentDot2 = lineList[i].dot2;
                 if (!releasedDotList.Contains(currentDot1)) {
                     releasedDotList.Add(currentDot1);
                 }
@@ -671,8 +668,8 @@ public class Board {
                 }
             }
 
-            for (int randomCreateTime = 0; randomCreateTime < lineList.Count; randomCreateTime++) {
-                List<Dot> testRetList = lineList[randomCreateTime].SplitToDot(this, false);
+            for (int i = 0; i < lineList.Count; i++) {
+                List<Dot> testRetList = lineList[i].SplitToDot(this, false);
                 testRetList.ForEach(splitDot => {
                     if (!innerOverlapCheckMap.ContainsKey(splitDot)) {
                         innerOverlapCheckMap.Add(splitDot, 1);
@@ -703,8 +700,8 @@ public class Board {
         var retIsFail = false;
         failLineList = new List<Line>();
 
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++) {
-            Line currentLine = allLineList[randomCreateTime];
+        for (int i = 0; i < allLineList.Count; i++) {
+            Line currentLine = allLineList[i];
 
             if (currentLine == toIgnore) {
                 continue;
@@ -744,8 +741,8 @@ public class Board {
         var retIsFail = false;
         failLineList = new List<Line>();
 
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++) {
-            Line currentLine = allLineList[randomCreateTime];
+        for (int i = 0; i < allLineList.Count; i++) {
+            Line currentLine = allLineList[i];
 
             if (currentLine == toIgnore) {
                 continue;
@@ -793,23 +790,23 @@ public class Board {
             int height = dotArray.GetLength(0);
             int width = dotArray.GetLength(1);
 
-            for (int randomCreateTime = 0; randomCreateTime < height; randomCreateTime++) {
-                for (int y = 0; y < width; y++) {
-                    if (dotArray[randomCreateTime, y] == null) {
+            for (int row = 0; row < height; row++) {
+                for (int column = 0; column < width; column++) {
+                    if (dotArray[row, column] == null) {
                         continue;
                     }
 
                     // NOTE: Dot destroy
-                    if (dotArray[randomCreateTime, y].dotObject != null) {
-                        dotArray[randomCreateTime, y].dotObject.Abandon(true);
+                    if (dotArray[row, column].dotObject != null) {
+                        dotArray[row, column].dotObject.Abandon(true);
                     }
 
                     // NOTE: FixedDot destroy
-                    if (dotArray[randomCreateTime, y].fixedDotObject != null) {
-                        dotArray[randomCreateTime, y].fixedDotObject.Abandon(true);
+                    if (dotArray[row, column].fixedDotObject != null) {
+                        dotArray[row, column].fixedDotObject.Abandon(true);
                     }
 
-                    dotArray[randomCreateTime, y].connectedLineList.Clear();
+                    dotArray[row, column].connectedLineList.Clear();
                 }
             }
         }
@@ -828,9 +825,9 @@ public class Board {
     /// counts can still hide a difference.
     /// </summary>
     public bool IsMatchCompletely(List<Line> list) {
-        for (int randomCreateTime = 0; randomCreateTime < allLineList.Count; randomCreateTime++) {
-            Dot dot1 = allLineList[randomCreateTime].dot1;
-            Dot dot2 = allLineList[randomCreateTime].dot2;
+        for (int i = 0; i < allLineList.Count; i++) {
+            Dot dot1 = allLineList[i].dot1;
+            Dot dot2 = allLineList[i].dot2;
 
             Line line = PuzzleUtil.FindLine(list, dot1.x, dot1.y, dot2.x, dot2.y);
             if (line == null) {
@@ -852,8 +849,8 @@ public class Board {
         List<Line> questionList = DrawAnswerLine(this.loadedLevel);
         List<Line> splitQuestionList = LoadAllSplitLineList(questionList);
 
-        for (int randomCreateTime = 0; randomCreateTime < splitQuestionList.Count; randomCreateTime++) {
-            Line answer = splitQuestionList[randomCreateTime];
+        for (int i = 0; i < splitQuestionList.Count; i++) {
+            Line answer = splitQuestionList[i];
             int index = splitAnswerList.FindIndex(current =>
                 current.IsMatch(answer));
             if (index < 0) {

@@ -43,10 +43,9 @@ public class DotObject : RecycledPrefab
 	/// </summary>
 	public static DotObject GetOrCreateItem(string alias, Transform tfmParent)
 	{
-		bool boolTrue = true;
 		var dotObject = PrefabRoot.GetItem("DotObject", alias, tfmParent) as DotObject;
 
-		CBUtility.SetActiveOptimizely( dotObject.lblCount.gameObject, GameConfiguration.IsDebugMode == boolTrue );
+		CBUtility.SetActiveOptimizely( dotObject.lblCount.gameObject, GameConfiguration.IsDebugMode );
 		dotObject.allowSearchCursorTarget = true;
 		dotObject.TfmCached.localScale = Vector3.one;
 

@@ -86,29 +86,29 @@ public class Line
 			return dotList;
         }
 
-        // topX is the end with the larger x and topY the one with the smaller; walking starts at
-        // topY and moves toward topX.
-        Dot topX = dot1.x > dot2.x ? dot1 : dot2;
-        Dot topY = dot1.x < dot2.x ? dot1 : dot2;
+        // rightDot is the end with the larger x and leftDot the one with the smaller; walking starts
+        // at leftDot and moves toward rightDot.
+        Dot rightDot = dot1.x > dot2.x ? dot1 : dot2;
+        Dot leftDot = dot1.x < dot2.x ? dot1 : dot2;
         // Dividing the span by the gcd gives the smallest grid step along the line: (0,0)-(4,6)
         // has gcd 2, step (2,3), so only (2,3) lies inside.
-        int gcd = PuzzleUtil.CalculateGcd(topX.x - topY.x, PuzzleUtil.ToAbs(topX.y - topY.y));
+        int gcd = PuzzleUtil.CalculateGcd(rightDot.x - leftDot.x, PuzzleUtil.ToAbs(rightDot.y - leftDot.y));
 
-        int px = topY.x;
-        int py = topY.y;
-        int difPx = (topX.x - topY.x) / gcd;
-        int difPy = (topX.y - topY.y) / gcd;
+        int px = leftDot.x;
+        int py = leftDot.y;
+        int difPx = (rightDot.x - leftDot.x) / gcd;
+        int difPy = (rightDot.y - leftDot.y) / gcd;
         if (includeBound)
         {
-			dotList.Add(topY);
+			dotList.Add(leftDot);
         }
         while (true)
         {
             px += difPx;
             py += difPy;
 
-            // Stops before reaching topX, so the far end is added only through includeBound.
-            if (px > topY.x + difX - 1)
+            // Stops before reaching rightDot, so the far end is added only through includeBound.
+            if (px > leftDot.x + difX - 1)
             {
                 break;
             }
@@ -116,7 +116,7 @@ public class Line
         }
         if (includeBound)
         {
-			dotList.Add(topX);
+			dotList.Add(rightDot);
         }
 
 		return dotList;

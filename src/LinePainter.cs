@@ -61,7 +61,6 @@ public class LinePainter : MonoBehaviour
                 break;
         }
 
-        Material mtl = new Material(Shader.Find(shader));
-        return mtl;
+        return new Material(Shader.Find(shader));
     }
 }

@@ -138,34 +138,34 @@ public class MiniCtrl : PuzzleCtrl
 		var originalWidth = dotArray2d.GetLength(1);
 		// Cells are 95 units for boards up to 5 wide or high; bigger boards split 475 units
 		// evenly, e.g. 7 rows give 475/7 ≈ 67.9.
-		var height = 95f;
+		var cellHeight = 95f;
 		if (originalHeight > 5)
 		{
-			height = (475f / originalHeight);
+			cellHeight = (475f / originalHeight);
 		}
-		var width = 95f;
+		var cellWidth = 95f;
 		if (originalWidth > 5)
 		{
-			width = (475f / originalWidth);
+			cellWidth = (475f / originalWidth);
 		}
 		
 		// The array is indexed [row, column]; sibling order has to follow row-major order so that
-		// the GridLayout places each dot in its cell.
+		// the GridLayoutGroup places each dot in its cell.
 		grid.constraintCount = originalWidth;
-		grid.cellSize = new Vector2(width, height);
+		grid.cellSize = new Vector2(cellWidth, cellHeight);
 		grid.spacing = Vector2.zero;
 		
 		var hierarchyIndex = 0;
-		for (int currentHeight = 0; currentHeight < originalHeight; currentHeight++)
+		for (int row = 0; row < originalHeight; row++)
 		{
-			for (int currentWidth = 0; currentWidth < originalWidth; currentWidth++)
+			for (int column = 0; column < originalWidth; column++)
 			{
-				var dotObject = DotObject.GetOrCreateItem( string.Format("DotObject[{0}] ( [{1},{2}] )", currentHeight * originalWidth + currentWidth , currentWidth, currentHeight ), rtfmGrid ); //ugui 핵심 조치
+				var dotObject = DotObject.GetOrCreateItem( string.Format("DotObject[{0}] ( [{1},{2}] )", row * originalWidth + column , column, row ), rtfmGrid ); //ugui 핵심 조치
 				dotObject.TfmCached.SetSiblingIndex( hierarchyIndex );
 				++hierarchyIndex;
 				
-				dotArray2d[currentHeight, currentWidth].dotObject = dotObject;
-				dotObject.dot = dotArray2d[currentHeight, currentWidth];
+				dotArray2d[row, column].dotObject = dotObject;
+				dotObject.dot = dotArray2d[row, column];
 			}
 		}
 	}
