@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ClearPopupHandler : UGUIPopup
 {
-	private int                          __clearLevelIndex = 0;
+	private int                          __clearLevelNumber = 0;
 
 	private Action onClickReplay;
 	private Action onClickNext;
@@ -64,9 +64,9 @@ public class ClearPopupHandler : UGUIPopup
 				isShow = false;
 		}
 
-		int division = currentlevel % 2;
+		int parity = currentlevel % 2;
 
-		if (division == 0)
+		if (parity == 0)
 			isShow = false;
 		return isShow;
 	}
@@ -207,11 +207,11 @@ public class ClearPopupHandler : UGUIPopup
 	}
 	void InitClearTitle()
 	{
-		int randValue_24 = UnityEngine.Random.Range(0, TitleColor.Length);
-		ClearTitleContent.color = TitleColor[randValue_24];
+		int titleColorIndex = UnityEngine.Random.Range(0, TitleColor.Length);
+		ClearTitleContent.color = TitleColor[titleColorIndex];
 
-		int randValue_25 = UnityEngine.Random.Range(0, TitleContent.Length);
-		ClearTitleContent.text = TitleContent[randValue_25];
+		int titleTextIndex = UnityEngine.Random.Range(0, TitleContent.Length);
+		ClearTitleContent.text = TitleContent[titleTextIndex];
 
 	}
 
@@ -299,8 +299,8 @@ public class ClearPopupHandler : UGUIPopup
 			currentlevel = playScene.GetCurrentLevel();
 
 		// The label is one-based: level index 29 shows "level 30 clear!".
-		__clearLevelIndex = currentlevel + 1;
-		lblContent.text = string.Format("level {0} clear!", __clearLevelIndex.ToString());
+		__clearLevelNumber = currentlevel + 1;
+		lblContent.text = string.Format("level {0} clear!", __clearLevelNumber.ToString());
 
 		string packageName = enterParameter["packageName"].ToString();
 	}
@@ -366,8 +366,7 @@ public class ClearPopupHandler : UGUIPopup
 	{
 		// Only the one-based levels 30 and 50 can ask for a review, then with a 50% chance and
 		// only when ReviewPopupHandler allows it.
-		int canOpenLevelIndex = __clearLevelIndex;
-		switch (canOpenLevelIndex)
+		switch (__clearLevelNumber)
 		{
 			case 30:
 			case 50:

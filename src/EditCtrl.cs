@@ -177,12 +177,10 @@ public class EditCtrl : PuzzleCtrl
             for (int j = 0; j < level.startPointArray.Length; j++)
             {
                 DrawPoint startPoint = level.startPointArray[j];
-                int startPointindex = startPoint.value;
 
                 int[] drawPointArray_start = startPoint.drawPointArray;
 
                 DrawPoint targetPoint = level.answerPointArray[j];
-                int targetPointindex = targetPoint.value;
 
                 int[] drawPointArray_target = targetPoint.drawPointArray;
 
@@ -197,18 +195,18 @@ public class EditCtrl : PuzzleCtrl
                 int y1 = drawPointArray_start[index_a + 1] / board.width;
 
                 //2. 구한 벡터값을 비교하여 몇줄에 연결되어 있는 지 얻기 
-                int pos_a = board.dotArray[y, x].connectedLineList.Count;
-                int pos_b = board.dotArray[y1, x1].connectedLineList.Count;
+                int linkCountA = board.dotArray[y, x].connectedLineList.Count;
+                int linkCountB = board.dotArray[y1, x1].connectedLineList.Count;
 
                 //현재 점(scr : Start Index)이 연결된 선의 개수가 갯수에 일치하면 수행
                 ///--- Start : Index_a ---///
-                if (pos_a == i)
+                if (linkCountA == i)
                 {
                     // A target that is still an endpoint of some start line is held back in the
                     // next-step list. Those moves are only added after all direct moves.
-                    bool scrDotIndex_Equals = GetEqualsValue(level, drawPointArray_target[index_a]);
+                    bool isTargetEndOfStartLine = IsEndOfStartLine(level, drawPointArray_target[index_a]);
 
-                    if (scrDotIndex_Equals)
+                    if (isTargetEndOfStartLine)
                     {
                         // An endpoint already on its target needs no hint.
                         if (drawPointArray_start[index_a] != drawPointArray_target[index_a])
@@ -219,7 +217,7 @@ public class EditCtrl : PuzzleCtrl
 
                             // The same pair can come up again in a later pass, so repeats are
                             // skipped.
-                            if (!GetEqualsNormalValue(hint_data_a.scrDotIndex, hint_data_a.dstDotIndex))
+                            if (!ContainsNextStepHint(hint_data_a.scrDotIndex, hint_data_a.dstDotIndex))
                             {
                                 hintDatalist_NextStep.Add(hint_data_a);
                             }
@@ -231,7 +229,7 @@ public class EditCtrl : PuzzleCtrl
                         hint_data_a.scrDotIndex = drawPointArray_start[index_a];
                         hint_data_a.dstDotIndex = drawPointArray_target[index_a];
 
-                        if (!GetEqualsHintDatalist(hint_data_a.scrDotIndex, hint_data_a.dstDotIndex))
+                        if (!ContainsHint(hint_data_a.scrDotIndex, hint_data_a.dstDotIndex))
                         {
                             hintDatalist.Add(hint_data_a);
                         }
@@ -241,12 +239,12 @@ public class EditCtrl : PuzzleCtrl
 
                 int index_b = 1;
                 ///--- Start : Index_b ---///
-                if (pos_b == i)
+                if (linkCountB == i)
                 {
                     // Same handling as the first endpoint, for the second one.
-                    bool checkDot = GetEqualsValue(level, drawPointArray_target[index_b]);
+                    bool isTargetEndOfStartLine = IsEndOfStartLine(level, drawPointArray_target[index_b]);
 
-                    if (checkDot)
+                    if (isTargetEndOfStartLine)
                     {
                         if (drawPointArray_start[index_b] != drawPointArray_target[index_b])
                         {
@@ -254,7 +252,7 @@ public class EditCtrl : PuzzleCtrl
                             hint_data_b.scrDotIndex = drawPointArray_start[index_b];
                             hint_data_b.dstDotIndex = drawPointArray_target[index_b];
 
-                            if (!GetEqualsNormalValue(hint_data_b.scrDotIndex, hint_data_b.dstDotIndex))
+                            if (!ContainsNextStepHint(hint_data_b.scrDotIndex, hint_data_b.dstDotIndex))
                             {
                                 hintDatalist_NextStep.Add(hint_data_b);
                             }
@@ -266,7 +264,7 @@ public class EditCtrl : PuzzleCtrl
                         hint_data_b.scrDotIndex = drawPointArray_start[index_b];
                         hint_data_b.dstDotIndex = drawPointArray_target[index_b];
 
-                        if (!GetEqualsHintDatalist(hint_data_b.scrDotIndex, hint_data_b.dstDotIndex))
+                        if (!ContainsHint(hint_data_b.scrDotIndex, hint_data_b.dstDotIndex))
                         {
                             hintDatalist.Add(hint_data_b);
                         }
@@ -279,7 +277,7 @@ public class EditCtrl : PuzzleCtrl
         // Held-back moves go last, skipping pairs already in the list.
         for(int i = 0 ; i < hintDatalist_NextStep.Count ; i++)
         {
-            if(!GetEqualsHintDatalist(hintDatalist_NextStep[i].scrDotIndex, hintDatalist_NextStep[i].dstDotIndex))
+            if(!ContainsHint(hintDatalist_NextStep[i].scrDotIndex, hintDatalist_NextStep[i].dstDotIndex))
             {
                 hintDatalist.Add(hintDatalist_NextStep[i]);
             }
@@ -293,8 +291,7 @@ public class EditCtrl : PuzzleCtrl
             //만약, 현재 목적지 index에 붙어 있는 선이 다른 index의 시작점이 되었을 경우는 순차적 정렬을 시행한다.
             if(hintDatalist[m].dstDotIndex == hintDatalist[m + 1].scrDotIndex)
             {
-                Data.DotHintData hint_data_index = new Data.DotHintData();
-                hint_data_index = hintDatalist[m];
+                Data.DotHintData hint_data_index = hintDatalist[m];
 
                 hintDatalist.Remove(hintDatalist[m]);
                 hintDatalist.Add(hint_data_index);
@@ -312,21 +309,21 @@ public class EditCtrl : PuzzleCtrl
                 Data.DotHintData hint_data_nextindex = new Data.DotHintData();
 
                 //새로운 공간
-                int x1 = board.width;
-                int y1 = board.height;
+                int boardWidth = board.width;
+                int boardHeight = board.height;
 
                 // reNewIndex stays 0 when no dot is free. The break only leaves the inner loop, so
                 // the reNewIndex == 0 test keeps the first hit (a free dot 0 is passed over for a later one).
                 int reNewIndex = 0;
                 
-                for(int l = 0 ; l < y1 ; l++)
+                for(int l = 0 ; l < boardHeight ; l++)
                 {
-                    for(int k = 0 ; k < x1 ; k++)
+                    for(int k = 0 ; k < boardWidth ; k++)
                     {
-                        int pos = board.dotArray[l , k].connectedLineList.Count;
-                        if(pos == 0 && reNewIndex == 0)
+                        int linkCount = board.dotArray[l , k].connectedLineList.Count;
+                        if(linkCount == 0 && reNewIndex == 0)
                         {
-                            reNewIndex = l * x1 + k;
+                            reNewIndex = l * boardWidth + k;
 
                             break;
                         }
@@ -369,12 +366,11 @@ public class EditCtrl : PuzzleCtrl
     /// <summary>
     /// level 돌면서 점이 시작 || 도착점으로 있는 지 확인
     /// </summary>
-    private bool GetEqualsValue(Level lv, int index)
+    private bool IsEndOfStartLine(Level lv, int index)
     {
         for (int i = 0; i < lv.startPointArray.Length; i++)
         {
             DrawPoint point = lv.startPointArray[i];
-            int pointindex = point.value;
 
             int[] drawPointArray = point.drawPointArray;
 
@@ -386,7 +382,7 @@ public class EditCtrl : PuzzleCtrl
         return false;
     }
 
-    private bool GetEqualsNormalValue(int index_a, int index_b)
+    private bool ContainsNextStepHint(int index_a, int index_b)
     {
         for(int i= 0 ; i < hintDatalist_NextStep.Count ; i ++ )
         {
@@ -399,7 +395,7 @@ public class EditCtrl : PuzzleCtrl
         return false;
     }
 
-    private bool GetEqualsHintDatalist(int index_a, int index_b)
+    private bool ContainsHint(int index_a, int index_b)
     {
         for (int i = 0; i < hintDatalist.Count; i++)
         {
@@ -412,7 +408,7 @@ public class EditCtrl : PuzzleCtrl
         return false;
     }
 
-    private void RemoveEqualsHintDatalist(int index_a, int index_b)
+    private void RemoveHint(int index_a, int index_b)
     {
         for (int i = 0; i < hintDatalist.Count; i++)
         {
@@ -440,10 +436,7 @@ public class EditCtrl : PuzzleCtrl
 
     public static bool CheckInvalidHintLevel()
     {
-        bool isSuccess = true;
-        int checkCount = 0;
-
-        return isSuccess;
+        return true;
     }
 
     public void SelectUpdateInvalidHint(string Packagename)

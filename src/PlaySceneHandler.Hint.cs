@@ -24,7 +24,7 @@ public partial class PlaySceneHandler {
     public bool isTutorial03Press = false;
     public bool isTutorial05Press = false;
 
-    private bool __logging = false;
+    private bool __isStageEventOpen = false;
     private int? __lastPlayLevelNumber = null;
 
     public Sequence BtnHint_seq;
@@ -51,9 +51,7 @@ public partial class PlaySceneHandler {
     /// </summary>
     /// <returns></returns>
     public int GetCurrentLevel() {
-        int level = 0;
-        level = _currentLevel.levelIndex;
-        return level;
+        return _currentLevel.levelIndex;
     }
 
     /// <summary>
@@ -76,7 +74,7 @@ public partial class PlaySceneHandler {
     }
     #endregion
 
-    #region Hint A
+    #region Tutorial 03
     /// <summary>
     /// Resets the hint counters with three hint steps, locks input, then reloads the same level.
     /// Because isHintAction is set, LoadLevel takes the hint-restart path instead of the minimap
@@ -124,7 +122,7 @@ public partial class PlaySceneHandler {
 
     #endregion
 
-    #region Hint B
+    #region Tutorial 05
     /// <summary>
     /// Variant A applies to package "Toddler", level index 0, uncleared. It starts the hint
     /// animation, then turns on all three highlight objects.
@@ -228,7 +226,7 @@ public partial class PlaySceneHandler {
 
     #endregion
 
-    #region Hint C
+    #region Tutorial Hint
     //case 힌트 스타트시에 애니매이션 플레이
     public void TutorialHintPress() {
         // Copies the level's hint list before the card animation, so the hints exist when the
@@ -240,7 +238,7 @@ public partial class PlaySceneHandler {
     }
     #endregion
 
-    #region Hint D
+    #region Hint Button
     /// <summary>
     /// 힌트 버튼 클릭
     /// </summary>
@@ -279,7 +277,7 @@ public partial class PlaySceneHandler {
     }
     #endregion
 
-    #region Hint E
+    #region Hint Pointer
     /// <summary>
     /// 힌트오브젝트 포인터
     /// </summary>
@@ -301,7 +299,7 @@ public partial class PlaySceneHandler {
     }
     #endregion
 
-    #region Hint F
+    #region Hint Animator
     private UnityEngine.Animator __hintAnimator;
 
     public UnityEngine.Animator HintAnimator {
@@ -316,12 +314,12 @@ public partial class PlaySceneHandler {
     }
     #endregion
 
-    #region Hint Devlevel A
+    #region Next Step
     public void NextStepInitBoard() {
     }
     #endregion
 
-    #region Hint G
+    #region Hint Trail And Steps
     private TrailRenderer __trailRenderer;
 
     public TrailRenderer HintTrailRenderer {
@@ -376,7 +374,7 @@ public partial class PlaySceneHandler {
     }
     #endregion
 
-    #region Hint H
+    #region Show Hint
     private Vector3 __lastShownHintSrc;
     private Vector3 __lastShownHintDst;
 
@@ -532,8 +530,7 @@ public partial class PlaySceneHandler {
         // example, index 2 with SHOW_HINT_NUMBER 3 gives 4, capped at count - 1.
         Action<int> step = (int hintDataIndex) => {
             //현재 인덱스 이후 인덱스까지는 참조 가능하다.
-            int max = hintDataIndex;
-            lastHintIndexPossibleToShow = Mathf.Max(lastHintIndexPossibleToShow, max + Constants.PlayScene.SHOW_HINT_NUMBER - 1);
+            lastHintIndexPossibleToShow = Mathf.Max(lastHintIndexPossibleToShow, hintDataIndex + Constants.PlayScene.SHOW_HINT_NUMBER - 1);
             lastHintIndexPossibleToShow = Mathf.Clamp(lastHintIndexPossibleToShow, 0, puzzleCtrl.solution.hintDataList.Count - 1);
 
             if (!IsPossibleToShowHint(hintDataIndex)) {
@@ -569,8 +566,7 @@ public partial class PlaySceneHandler {
         // pointer starts at a single source dot.
         Action<int> step = (int hintDataIndex) => {
             //현재 인덱스 이후 인덱스까지는 참조 가능하다.
-            int max = hintDataIndex;
-            lastHintIndexPossibleToShow = Mathf.Max(lastHintIndexPossibleToShow, max + Constants.PlayScene.SHOW_HINT_NUMBER - 1);
+            lastHintIndexPossibleToShow = Mathf.Max(lastHintIndexPossibleToShow, hintDataIndex + Constants.PlayScene.SHOW_HINT_NUMBER - 1);
             lastHintIndexPossibleToShow = Mathf.Clamp(lastHintIndexPossibleToShow, 0, puzzleCtrl.solution.hintDataList.Count - 1);
 
             if (!IsPossibleToShowHint(hintDataIndex)) {
@@ -710,7 +706,7 @@ public partial class PlaySceneHandler {
         StartAFEvent(level);
 
         string stageName = MakeStageName(level);
-        __logging = true;
+        __isStageEventOpen = true;
         GamestartTime = Time.time;
         DWATTHelper.startStageEvent(stageName);
 
@@ -722,11 +718,11 @@ public partial class PlaySceneHandler {
     /// <param name="state"></param>
     protected void EndStageEvent(bool state, int starCount = -1) {
         // Ends only a stage that was started; a second call without a new start does nothing.
-        if (!__logging) {
+        if (!__isStageEventOpen) {
             return;
         }
 
-        __logging = false;
+        __isStageEventOpen = false;
         DWATTHelper.endStageEvent(state, starCount);
 
         // The hint count is sent as the "allowed moves" figure; 1 is used only when the list is
@@ -761,13 +757,13 @@ public partial class PlaySceneHandler {
         // Finishes tweens whose id is the object name and stops the hint sequence from looping.
         // The button then returns to its rest scale of 0.899.
         HOTween.Complete(go.name);
-        Vector3 tV = new Vector3(0.899f, 0.899f, 0.899f);
+        Vector3 restScale = new Vector3(0.899f, 0.899f, 0.899f);
         if (BtnHint_seq != null)
         {
             BtnHint_seq.loops = 0;
             BtnHint_seq.Clear();
         }
-        go.transform.localScale = tV;
+        go.transform.localScale = restScale;
         #endregion
     }
 

@@ -245,8 +245,7 @@ public partial class PlaySceneHandler : UGUIScene {
         // Builds hintDatalist from the level's start and answer arrays, matched by position.
         // answerPointArray needs at least as many entries, and each draw point needs at least two
         // indices.
-        Level _level = null;
-        _level = DataContainer<Root>.Data.FindLevel(_currentPackageName, levelIndex);
+        Level _level = DataContainer<Root>.Data.FindLevel(_currentPackageName, levelIndex);
 
         int cnt = _level.startPointArray.Length;
 
@@ -260,12 +259,10 @@ public partial class PlaySceneHandler : UGUIScene {
             {
                 Data.DrawPoint item = _level.startPointArray[i];
 
-                int cd = item.value;
                 int[] st = item.drawPointArray;
 
                 Data.DrawPoint item2 = _level.answerPointArray[i];
 
-                int cd2 = item2.value;
                 int[] end = item2.drawPointArray;
 
                 int index = 0;
@@ -282,11 +279,11 @@ public partial class PlaySceneHandler : UGUIScene {
 
                 if (LineCount_1 == k)
                 {
-                    bool isEqualValue = GetEqualsValue(_level, end[index]);
+                    bool isTargetEndOfStartLine = IsEndOfStartLine(_level, end[index]);
 
                     // Moves whose target is itself a start point go to the NextStep list, which is
                     // appended after all the others.
-                    if (isEqualValue == true)
+                    if (isTargetEndOfStartLine == true)
                     {
                         // A dot already at its answer position produces no move.
                         if (st[index] != end[index])
@@ -295,7 +292,7 @@ public partial class PlaySceneHandler : UGUIScene {
                             newDatalist.scrDotIndex = st[index];
                             newDatalist.dstDotIndex = end[index];
 
-                            if(GetEqualsNormalValue(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false)
+                            if(ContainsNextStepHint(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false)
                                 hintDatalist_NextStep.Add(newDatalist);
                         }
                     }
@@ -307,7 +304,7 @@ public partial class PlaySceneHandler : UGUIScene {
                             newDatalist.scrDotIndex = st[index];
                             newDatalist.dstDotIndex = end[index];
 
-                            if(GetEqualsHintDatalist(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false) {
+                            if(ContainsHint(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false) {
                                 hintDatalist.Add(newDatalist);
                             }
                         }
@@ -316,8 +313,8 @@ public partial class PlaySceneHandler : UGUIScene {
                 }
                 if (LineCount_2 == k)
                 {
-                    bool isEqualValue = GetEqualsValue(_level, end[index + 1]);
-                    if (isEqualValue == true)
+                    bool isTargetEndOfStartLine = IsEndOfStartLine(_level, end[index + 1]);
+                    if (isTargetEndOfStartLine == true)
                     {
                         if (st[index + 1] != end[index + 1])
                         {
@@ -325,7 +322,7 @@ public partial class PlaySceneHandler : UGUIScene {
                             newDatalist.scrDotIndex = st[index + 1];
                             newDatalist.dstDotIndex = end[index + 1];
 
-                            if (GetEqualsNormalValue(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false)
+                            if (ContainsNextStepHint(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false)
                                 hintDatalist_NextStep.Add(newDatalist);
                         }
                     }
@@ -337,7 +334,7 @@ public partial class PlaySceneHandler : UGUIScene {
                             newDatalist.scrDotIndex = st[index + 1];
                             newDatalist.dstDotIndex = end[index + 1];
 
-                            if(GetEqualsHintDatalist(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false) {
+                            if(ContainsHint(newDatalist.scrDotIndex, newDatalist.dstDotIndex) == false) {
                                 hintDatalist.Add(newDatalist);
                             }
                         }
@@ -350,7 +347,7 @@ public partial class PlaySceneHandler : UGUIScene {
         // Second-step moves are added last, skipping any pair already present.
         for (int w=0;w< hintDatalist_NextStep.Count;w++)
         {
-            if(GetEqualsHintDatalist(hintDatalist_NextStep[w].scrDotIndex, hintDatalist_NextStep[w].dstDotIndex) == false) {
+            if(ContainsHint(hintDatalist_NextStep[w].scrDotIndex, hintDatalist_NextStep[w].dstDotIndex) == false) {
                 hintDatalist.Add(hintDatalist_NextStep[w]);
             }
         }
@@ -362,8 +359,7 @@ public partial class PlaySceneHandler : UGUIScene {
         {
             if (hintDatalist[v].dstDotIndex == hintDatalist[v + 1].scrDotIndex)
             {
-                Data.DotHintData dataCpy = new DotHintData();
-                dataCpy = hintDatalist[v];
+                Data.DotHintData dataCpy = hintDatalist[v];
                 hintDatalist.Remove(hintDatalist[v]);
                 hintDatalist.Add(dataCpy);
                 if (v < hintDatalist.Count - 2 && ++shifted < hintDatalist.Count * hintDatalist.Count) v--;
@@ -381,21 +377,21 @@ public partial class PlaySceneHandler : UGUIScene {
 
                 int width = puzzleCtrl.board.width;
                 int height = puzzleCtrl.board.height;
-                int backupEmptyIndex= 0;
+                int emptyDotIndex= 0;
                 for (int i = 0; i < height; i++) {
                     for (int k = 0; k < width; k++) {
-                        int LineCount_Big = puzzleCtrl.board.dotArray[i, k].connectedLineList.Count;
-                        if(LineCount_Big == 0 && backupEmptyIndex == 0)
+                        int lineCount = puzzleCtrl.board.dotArray[i, k].connectedLineList.Count;
+                        if(lineCount == 0 && emptyDotIndex == 0)
                         {
-                            backupEmptyIndex = i * width + k;
+                            emptyDotIndex = i * width + k;
                             break;
                         }
                     }
                 }
 
-                dataSecondCpy.scrDotIndex = backupEmptyIndex;
+                dataSecondCpy.scrDotIndex = emptyDotIndex;
                 dataSecondCpy.dstDotIndex = hintDatalist[v].dstDotIndex;
-                hintDatalist[v].dstDotIndex = backupEmptyIndex;
+                hintDatalist[v].dstDotIndex = emptyDotIndex;
                 hintDatalist.Add(dataSecondCpy);
             }
         }
@@ -408,12 +404,11 @@ public partial class PlaySceneHandler : UGUIScene {
     /// <summary>
     /// Compares only the first two draw points of each start entry.
     /// </summary>
-    private bool GetEqualsValue(Level lv, int index) {
+    private bool IsEndOfStartLine(Level lv, int index) {
         for (int i = 0; i < lv.startPointArray.Length; i++)
         {
             Data.DrawPoint item = lv.startPointArray[i];
 
-            int cd = item.value;
             int[] st = item.drawPointArray;
 
             if (st[0] == index || st[1] == index) { return true; }
@@ -421,7 +416,7 @@ public partial class PlaySceneHandler : UGUIScene {
         return false;
     }
 
-    private bool GetEqualsNormalValue(int index_a, int index_b) {
+    private bool ContainsNextStepHint(int index_a, int index_b) {
         for (int i = 0; i < hintDatalist_NextStep.Count; i++)
         {
             if (hintDatalist_NextStep[i].scrDotIndex == index_a && hintDatalist_NextStep[i].dstDotIndex == index_b)
@@ -430,7 +425,7 @@ public partial class PlaySceneHandler : UGUIScene {
         return false;
     }
 
-    private bool GetEqualsHintDatalist(int index_a, int index_b) {
+    private bool ContainsHint(int index_a, int index_b) {
         for (int i = 0; i < hintDatalist.Count; i++)
         {
             if (hintDatalist[i].scrDotIndex == index_a && hintDatalist[i].dstDotIndex == index_b)
@@ -439,7 +434,7 @@ public partial class PlaySceneHandler : UGUIScene {
         return false;
     }
 
-    private void RemoveEqualsHintDatalist(int index_a, int index_b) {
+    private void RemoveHint(int index_a, int index_b) {
         for (int i = 0; i < hintDatalist.Count; i++)
         {
             if (hintDatalist[i].scrDotIndex == index_a && hintDatalist[i].dstDotIndex == index_b)
@@ -1211,8 +1206,8 @@ public partial class PlaySceneHandler : UGUIScene {
     /// The puzzle and the fixed dot grid are scaled together so the dots stay over the grid.
     /// </summary>
     private void ScalePuzzleTo(Vector3 scale, float duration) {
-        HOTween.To(this.puzzleCtrl.transform, duration, "localScale", new Vector3(scale.x, scale.y, scale.z));
-        HOTween.To(this.puzzleCtrl.rtfmFixedDotGrid, duration, "localScale", new Vector3(scale.x, scale.y, scale.z));
+        HOTween.To(this.puzzleCtrl.transform, duration, "localScale", scale);
+        HOTween.To(this.puzzleCtrl.rtfmFixedDotGrid, duration, "localScale", scale);
     }
 
     /// <summary>
@@ -1223,8 +1218,8 @@ public partial class PlaySceneHandler : UGUIScene {
         Dictionary<int, List<Line>> resultMap = new Dictionary<int, List<Line>>();
         for (int j = board.height - 1; j > -1; j--) {
             for (int i = 0; i < board.width; i++) {
-                int maxDir = board.height - j - 1;
-                int currentIndex = i + maxDir;
+                int rowFromTop = board.height - j - 1;
+                int currentIndex = i + rowFromTop;
 
                 List<Line> currentLineList = board.allLineList.FindAll(line => {
                     if (line.dot1.x == i && line.dot1.y == j) {
