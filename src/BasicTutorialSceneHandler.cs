@@ -62,7 +62,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 			string key = "key.tutorial.intro";
 			if (!PlayerPrefsHelper.HasKey(key))
 			{
-				return -1;
+				return (int)CommanStep.Invalid;
 			}
 			return PlayerPrefsHelper.intValue[key];
 		}
@@ -80,8 +80,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 	{
 		get
 		{
-			string key = "key.tutorial.executed";
-			return PlayerPrefsHelper.HasKey(key);
+			return PlayerPrefsHelper.HasKey("key.tutorial.executed");
 		}
 		set
 		{
@@ -198,9 +197,9 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 			// Arguments are (y, x), so only board[0,1] stays a cursor target, which is the end
 			// point of the guide drawn below.
 			ActiveOnlyOneDot(1, 0);
-			Vector3 position = puzzleCtrl.board[0, 0].dotObject.TfmCached.position;
-			Vector3 position2 = puzzleCtrl.board[0, 1].dotObject.TfmCached.position;
-			ShowGuide(position, position2, 0.7f);
+			Vector3 guideStart = puzzleCtrl.board[0, 0].dotObject.TfmCached.position;
+			Vector3 guideEnd = puzzleCtrl.board[0, 1].dotObject.TfmCached.position;
+			ShowGuide(guideStart, guideEnd, 0.7f);
 			CBUtility.SetActiveOptimizely(objSkipButton, true);
 			break;
 		}
@@ -217,9 +216,9 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 			GameConfiguration.AllowDragOnlyOneLine(onlyOneLine);
 			// Only board[1,2] stays targetable, matching the guide's destination.
 			ActiveOnlyOneDot(2, 1);
-			Vector3 position3 = puzzleCtrl.board[1, 3].dotObject.TfmCached.position;
-			Vector3 position4 = puzzleCtrl.board[1, 2].dotObject.TfmCached.position;
-			ShowGuide(position3, position4, 0.7f);
+			Vector3 guideStart = puzzleCtrl.board[1, 3].dotObject.TfmCached.position;
+			Vector3 guideEnd = puzzleCtrl.board[1, 2].dotObject.TfmCached.position;
+			ShowGuide(guideStart, guideEnd, 0.7f);
 			break;
 		}
 		case 3:
@@ -303,8 +302,8 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 			TutorialAnimator.Play("play", 0, 0f);
 			tfmTarget.position = src;
 			tutorialGuideTweenerQueue.Enqueue(HOTween.To(tfmTarget, duration, new TweenParms().Prop("position", dst)));
-			float destination = Time.time + duration;
-			while (Time.time < destination)
+			float endTime = Time.time + duration;
+			while (Time.time < endTime)
 			{
 				yield return new WaitForEndOfFrame();
 				// Hides the guide while the player is dragging or pressing, and shows it again
@@ -643,11 +642,9 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 		{
 			Package package = DataContainer<Root>.Data.GetPackageByPage(0)[0];
 			CBUtility.Gain("hint", 3);
-			PlaySceneHandler.MoveToPlayScene(0, package.packageName, 0);
+			PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL, package.packageName, 0);
 			return;
 		}
-		// This value is read before being overwritten, but it is not used afterwards.
-		bool isCleared = _currentLevel.record.isCleared;
 		_currentLevel.record.isCleared = true;
 		_currentLevel.SaveContext();
 		Data.Level nextLevel = DataContainer<Root>.Data.FindLevel(_currentPackageName, _currentLevel.levelIndex + 1);
@@ -660,12 +657,12 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
 			if (__lastPackageName == "NewBorn" && __lastLevelIndex == 0)
 			{
 				UnityEngine.Debug.Log("package:" + __lastPackageName + ",level:" + (__lastLevelIndex + 1));
-				PlaySceneHandler.MoveToPlayScene(0, __lastPackageName, __lastLevelIndex + 1);
+				PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL, __lastPackageName, __lastLevelIndex + 1);
 			}
 			else
 			{
 				UnityEngine.Debug.Log("package:" + __lastPackageName + ",level:" + __lastLevelIndex);
-				PlaySceneHandler.MoveToPlayScene(0, __lastPackageName, __lastLevelIndex);
+				PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL, __lastPackageName, __lastLevelIndex);
 			}
 		}
 		else

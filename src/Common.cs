@@ -65,7 +65,7 @@ public interface IScrollLevel : IScrollPage
 public interface IInfiniteScrollSetup
 {
     void OnPostSetupItems(InfiniteScroll scroll);
-    void OnUpdateItem(int itemCount, ScrollItem obj);
+    void OnUpdateItem(int index, ScrollItem obj);
 }
 
 /// <summary>

@@ -123,7 +123,7 @@ public class Cursor : CachedMonoBehaviour {
     private bool __setScale = false;
     private GameObject objFindMovDots = null;
 
-    public Vector2 textureScale = new Vector3(6.0f, 1.0f);
+    public Vector2 textureScale = new Vector2(6.0f, 1.0f);
 
     // Method.
     public void Initialize(Camera cam, Canvas canvas, PuzzleCtrl puzzleCtrl) {
@@ -168,8 +168,8 @@ public class Cursor : CachedMonoBehaviour {
         if (objOk_Click != null) {
             // Screen position is turned into world space and z is flattened to 0.
             var cur = CBUtility.SetZ(__playSceneCamera.ScreenToWorldPoint(pos), 0f);
-            objOk_Click.gameObject.transform.position = cur;
-            objNo_Click.gameObject.transform.position = cur;
+            objOk_Click.transform.position = cur;
+            objNo_Click.transform.position = cur;
         }
     }
 
@@ -374,20 +374,17 @@ public class Cursor : CachedMonoBehaviour {
         Vector3 cur = CBUtility.SetZ(__playSceneCamera.ScreenToWorldPoint(current), 0f);
 
         Vector3 bottom, top;
-        Vector3 dir = new Vector3(0f, 0f, 0f);
+        Vector3 otherEndPos = new Vector3(0f, 0f, 0f);
 
         bool resultFind = false;
 
-        // The new Dot is replaced at once by the board lookup. dotArray is indexed [x, y], and
-        // both indices must be in range.
-        Dot Find = new Dot(0,0);
-
-        Find = __puzzleCtrl.board.dotArray[targetX, targetY];
+        // dotArray is indexed [x, y], and both indices must be in range.
+        Dot foundDot = __puzzleCtrl.board.dotArray[targetX, targetY];
         resultFind = true;
 
         // Every line attached to the dot at targetX, targetY is checked. Lines that touch target
         // are hidden and redrawn as shadow lines from their other end to the cursor.
-        int FindCount = Find.connectedLineList.Count;
+        int FindCount = foundDot.connectedLineList.Count;
 
         {
             bool isFind = false;
@@ -400,21 +397,21 @@ public class Cursor : CachedMonoBehaviour {
                     colorIndex = 0;
                     // Line slot i is reused for connection i, so a dot with more than MaxlineCount
                     // connections would overrun the 9 renderers.
-                    if (target == Find.connectedLineList[i].dot1)
+                    if (target == foundDot.connectedLineList[i].dot1)
                     {
-                        dir = Find.connectedLineList[i].dot2.fixedDotObject.TfmCached.position;
-                        Find.connectedLineList[i].lineObject.gameObject.SetActive(false);
+                        otherEndPos = foundDot.connectedLineList[i].dot2.fixedDotObject.TfmCached.position;
+                        foundDot.connectedLineList[i].lineObject.gameObject.SetActive(false);
                         isFind = true;
-                        colorIndex = Find.connectedLineList[i].ColorIndex;
-                        objFindMovDots = Find.connectedLineList[i].dot2.fixedDotObject.gameObject;
+                        colorIndex = foundDot.connectedLineList[i].ColorIndex;
+                        objFindMovDots = foundDot.connectedLineList[i].dot2.fixedDotObject.gameObject;
                     }
-                    else if (target == Find.connectedLineList[i].dot2)
+                    else if (target == foundDot.connectedLineList[i].dot2)
                     {
-                        dir = Find.connectedLineList[i].dot1.fixedDotObject.TfmCached.position;
-                        Find.connectedLineList[i].lineObject.gameObject.SetActive(false);
+                        otherEndPos = foundDot.connectedLineList[i].dot1.fixedDotObject.TfmCached.position;
+                        foundDot.connectedLineList[i].lineObject.gameObject.SetActive(false);
                         isFind = true;
-                        colorIndex = Find.connectedLineList[i].ColorIndex;
-                        objFindMovDots = Find.connectedLineList[i].dot1.fixedDotObject.gameObject;
+                        colorIndex = foundDot.connectedLineList[i].ColorIndex;
+                        objFindMovDots = foundDot.connectedLineList[i].dot1.fixedDotObject.gameObject;
                     }
 
                     if (isFind)
@@ -425,7 +422,7 @@ public class Cursor : CachedMonoBehaviour {
                         DrawCursorDot(cur);
                         // 대상 지점에서 폐쇄 조각을 fixedDot으로 교체하십시오.
                         target.fixedDotObject.objFixed.SetActive(false);
-                        CalcBottomAndTop(dir, cur, out bottom, out top);
+                        CalcBottomAndTop(otherEndPos, cur, out bottom, out top);
                         // 그림자 선을 그리기
                         if (isNonRope)
                         {
@@ -469,49 +466,49 @@ public class Cursor : CachedMonoBehaviour {
         objCurrentParent.SetActiveOptimizely(true);
         objTweenParent.SetActiveOptimizely(false);
 
-        Vector3 bottom, top, dir;
+        Vector3 bottom, top, otherEndPos;
         Vector3 FixSourcePos = FixedPosDot.fixedDotObject.TfmCached.position;
 
-        Dot Find = new Dot(0,0);
+        Dot foundDot = new Dot(0,0);
         for (int i = 0; i < __puzzleCtrl.board.allLineList.Count;i++) {
             // Lines are matched with x and y swapped: dot1.x is compared with target.y. The same
             // swap is used in the connection loop below.
             if ((__puzzleCtrl.board.allLineList[i].dot1.x == target.y) && (__puzzleCtrl.board.allLineList[i].dot1.y == target.x))
             {
-                Find = __puzzleCtrl.board.allLineList[i].dot1;
+                foundDot = __puzzleCtrl.board.allLineList[i].dot1;
                 break;
             }
             else if ((__puzzleCtrl.board.allLineList[i].dot2.x == target.y) && (__puzzleCtrl.board.allLineList[i].dot2.y == target.x)) {
-                Find = __puzzleCtrl.board.allLineList[i].dot2;
+                foundDot = __puzzleCtrl.board.allLineList[i].dot2;
                 break;
             }
         }
 
 
-        if (Find != null)
+        if (foundDot != null)
         {
-            UnityEngine.Debug.Log("FindDot x:" + Find.dotObject.dot.x + "y: " + Find.dotObject.dot.y);
+            UnityEngine.Debug.Log("FindDot x:" + foundDot.dotObject.dot.x + "y: " + foundDot.dotObject.dot.y);
         }
 
 
 
-        // Find is never null here. If no line matched, it is the fresh Dot(0,0), and its own
+        // foundDot is never null here. If no line matched, it is the fresh Dot(0,0), and its own
         // connectedLineList is used.
-        int findLineCount = Find.connectedLineList.Count;
+        int findLineCount = foundDot.connectedLineList.Count;
 
         for (int i = 0; i < findLineCount; i++)
         {
-            if ((target.y == Find.connectedLineList[i].dot1.x) && (target.x == Find.connectedLineList[i].dot1.y))
+            if ((target.y == foundDot.connectedLineList[i].dot1.x) && (target.x == foundDot.connectedLineList[i].dot1.y))
             {
-                dir = Find.connectedLineList[i].dot2.fixedDotObject.TfmCached.position;
-                Find.connectedLineList[i].lineObject.gameObject.SetActive(false);
+                otherEndPos = foundDot.connectedLineList[i].dot2.fixedDotObject.TfmCached.position;
+                foundDot.connectedLineList[i].lineObject.gameObject.SetActive(false);
             }
             else
             {
-                dir = Find.connectedLineList[i].dot1.fixedDotObject.TfmCached.position;
-                Find.connectedLineList[i].lineObject.gameObject.SetActive(false);
+                otherEndPos = foundDot.connectedLineList[i].dot1.fixedDotObject.TfmCached.position;
+                foundDot.connectedLineList[i].lineObject.gameObject.SetActive(false);
             }
-            CalcBottomAndTop(dir, FixSourcePos, out bottom, out top);
+            CalcBottomAndTop(otherEndPos, FixSourcePos, out bottom, out top);
 
             // Only plain line renderers are used here, whichever value isNonRope has.
             if (CureentLineRenderList[i] != null)
@@ -594,7 +591,7 @@ public class Cursor : CachedMonoBehaviour {
         DotObject dotObj2 = dragStartedLine.dot2.dotObject;
 
         // The result and ordering from this call are not used below.
-        bool result = CalcBottomAndTop(dotObj1.TfmCached.position, dotObj2.TfmCached.position, out bottom, out top);
+        CalcBottomAndTop(dotObj1.TfmCached.position, dotObj2.TfmCached.position, out bottom, out top);
 
         // From
         Vector3 currentPos = dragStartedLine.dot1.dotObject.TfmCached.position +
@@ -657,8 +654,7 @@ public class Cursor : CachedMonoBehaviour {
         // Point-to-line distance |a*px + b*py + C| / sqrt(a^2 + b^2), with a = y1 - y2 and b = x2
         // - x1. Example: dots at (0,0) and (2,0) with target (1,3) give a = 0, b = 2, C = 0, so d
         // = 6 / 2 = 3.
-        float d = Mathf.Abs(yDelta * target.x + xDelta * target.y + C) / Mathf.Sqrt(yDelta * yDelta + xDelta * xDelta);
-        return d;
+        return Mathf.Abs(yDelta * target.x + xDelta * target.y + C) / Mathf.Sqrt(yDelta * yDelta + xDelta * xDelta);
     }   // 선분에서 점까지의 거리값을 구한다
 
     [Mark(Mark.MarkType.CURSOR_STEP_2)]

@@ -32,7 +32,7 @@ public class InfiniteScroll : UIBehaviour
     /// <summary>
     /// -1 marks that the size has not yet been read from the prototype.
     /// </summary>
-    private float _itemScale = -1;
+    private float _itemSize = -1;
     
     public System.Action<int, int> onUpdatePage;
     public bool callbackPageIndex = false;
@@ -56,7 +56,6 @@ public class InfiniteScroll : UIBehaviour
     /// </summary>
     private int ScrollIndex{
         get{
-            int scrollIdx = 0;
             if (direction == Direction.Vertical) {
                 float anchorValue = rectTransform.anchoredPosition.y;
                 if (anchorValue < 0) {
@@ -117,20 +116,20 @@ public class InfiniteScroll : UIBehaviour
     /// <summary>
     /// Read once from the prototype and cached. A later change of direction does not refresh it.
     /// </summary>
-    public float itemScale
+    public float itemSize
     {
         get
         {
 
-            if (itemPrototype != null && _itemScale == -1)
+            if (itemPrototype != null && _itemSize == -1)
             {
                 if (direction == Direction.Vertical) {
-                    _itemScale = itemPrototype.RtfmCached.sizeDelta.y;
+                    _itemSize = itemPrototype.RtfmCached.sizeDelta.y;
                 } else {
-                    _itemScale = itemPrototype.RtfmCached.sizeDelta.x;
+                    _itemSize = itemPrototype.RtfmCached.sizeDelta.x;
                 }
             }
-            return _itemScale;
+            return _itemSize;
         }
     }
     public ItemControllerLimited limited;
@@ -235,7 +234,7 @@ public class InfiniteScroll : UIBehaviour
         // Vertical items stack downward, so their y is the negated offset.
         for (int i = 0; i < instantateItemCount; i++)
         {
-            var item = Instantiate(itemPrototype) as ScrollItem;
+            var item = Instantiate(itemPrototype);
             item.RtfmCached.SetParent(this.transform, false);
             item.name = i.ToString();
             itemList.AddLast(item);
@@ -306,21 +305,21 @@ public class InfiniteScroll : UIBehaviour
             int diff = Mathf.FloorToInt(this.scrollPower);
 
             // Distance scrolled from the start, treated as 0 when overscrolled before it.
-            float origin = this.anchoredPosition > 0 ? 0 : Mathf.Abs(this.anchoredPosition), start = origin;
+            float start = this.anchoredPosition > 0 ? 0 : Mathf.Abs(this.anchoredPosition);
             Log("released.anchor : " + start);
-            int amount = GetFloorIndex(start);
+            int targetIndex = GetFloorIndex(start);
             // Moving forward snaps past the current page, plus diff; moving backward snaps to the
             // current page, minus diff. At 120 with sums [0,100,250] and diff 0, forward gives 2
             // and backward gives 1.
-            int m = lastDirection == 1 ? 1 + diff : -diff;
-            Log("released.amount,diff : " + amount + "," + m);
+            int pageStep = lastDirection == 1 ? 1 + diff : -diff;
+            Log("released.amount,diff : " + targetIndex + "," + pageStep);
             // Keeps the target within valid item indices.
-            amount = Mathf.Clamp(amount + m, 0, limited.max - 1);
+            targetIndex = Mathf.Clamp(targetIndex + pageStep, 0, limited.max - 1);
             
-            PageMoveIndex = amount;
+            PageMoveIndex = targetIndex;
 
-            Log("final released.amount : " + amount);
-            float offset = GetTotalLength(amount);
+            Log("final released.amount : " + targetIndex);
+            float offset = GetTotalLength(targetIndex);
             Vector2 cur = rectTransform.anchoredPosition;
             Log("released.offset : " + offset);
             if (direction == Direction.Horizontal)
@@ -338,14 +337,12 @@ public class InfiniteScroll : UIBehaviour
             released = false;
             isPageMove = false;
 
-            int diff = Mathf.FloorToInt(this.scrollPower);
-
-            float origin = this.anchoredPosition > 0 ? 0 : Mathf.Abs(this.anchoredPosition), start = origin;
+            float start = this.anchoredPosition > 0 ? 0 : Mathf.Abs(this.anchoredPosition);
             Log("released.anchor : " + start);
 
-            int amount = PageMoveIndex;
+            int targetIndex = PageMoveIndex;
 
-            float offset = GetTotalLength(amount);
+            float offset = GetTotalLength(targetIndex);
             Vector2 cur = rectTransform.anchoredPosition;
             Log("released.offset : " + offset);
             if (direction == Direction.Horizontal)

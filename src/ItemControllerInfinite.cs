@@ -14,8 +14,8 @@ public class ItemControllerInfinite : UIBehaviour, IInfiniteScrollSetup
         GetComponentInParent<ScrollRect>().movementType = ScrollRect.MovementType.Unrestricted;
 	}
 
-	public void OnUpdateItem(int itemCount, ScrollItem obj)
+	public void OnUpdateItem(int index, ScrollItem obj)
 	{
-        obj.UpdateItem(itemCount);
+        obj.UpdateItem(index);
 	}
 }

@@ -32,15 +32,15 @@ public class ItemControllerLimited : UIBehaviour, IInfiniteScrollSetup
 		rectTransform.sizeDelta = size;
 	}
 
-	public void OnUpdateItem(int itemCount, ScrollItem obj)
+	public void OnUpdateItem(int index, ScrollItem obj)
 	{
 		// Rows outside 0 to max-1 are hidden instead of filled.
-		if(0 <= itemCount && itemCount < max)
+		if(0 <= index && index < max)
 		{
             CBUtility.SetActiveOptimizely(obj.ObjCached, true);
 			// The row's own ScrollItem may be a child, so it is searched from obj down.
 			var item = obj.GetComponentInChildren<ScrollItem>();
-			item.UpdateItem(itemCount);
+			item.UpdateItem(index);
 		}
 		else
 		{

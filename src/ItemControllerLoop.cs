@@ -14,12 +14,12 @@ public class ItemControllerLoop : UIBehaviour, IInfiniteScrollSetup
 		isSetuped = true;
 	}
 
-	public void OnUpdateItem(int itemCount, ScrollItem obj)
+	public void OnUpdateItem(int index, ScrollItem obj)
 	{
 		// Once setup has run, updates are skipped.
 		if(isSetuped)
 			return;
 
-		obj.UpdateItem(itemCount);
+		obj.UpdateItem(index);
 	}
 }

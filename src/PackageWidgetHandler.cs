@@ -270,7 +270,7 @@ public class PackageWidgetHandler : ScrollItem
 		// Both methods finish any tween keyed by the object name and reset to the base scale
 		// 0.899.
 		HOTween.Complete (go.name);
-		Vector3 tmpvcDefalut = new Vector3 (0.899f, 0.899f, 0.899f);
+		Vector3 defaultScale = new Vector3 (0.899f, 0.899f, 0.899f);
 		if (BtnHint_seq != null) 
 		{
 			// Loops are set to 0 and the sequence cleared before the kill, so the infinite yoyo
@@ -284,20 +284,20 @@ public class PackageWidgetHandler : ScrollItem
 
 		
 
-		go.transform.localScale = tmpvcDefalut;
+		go.transform.localScale = defaultScale;
 		
 	}
 	public void BtnScaleLoop(GameObject go)
 	{
 		HOTween.Complete (go.name);
-		Vector3 tmpvcDefalut = new Vector3 (0.899f, 0.899f, 0.899f);
+		Vector3 defaultScale = new Vector3 (0.899f, 0.899f, 0.899f);
 		// The sequence and its one tween are made only while there is none; a stop drops it.
 		if (BtnHint_seq == null) 
 		{
 			// Loops (-1) repeats forever; with Yoyo the scale moves 0.899 to about 0.944 and back
 			// over 0.8 s each way.
 			BtnHint_seq = new Sequence(new SequenceParms ().Loops (-1));
-			BtnHint_seq.Append(HOTween.To(go.transform, 0.8f, new TweenParms ().Prop ("localScale", tmpvcDefalut * 1.05f)));
+			BtnHint_seq.Append(HOTween.To(go.transform, 0.8f, new TweenParms ().Prop ("localScale", defaultScale * 1.05f)));
 		}
 		BtnHint_seq.loopType = Holoville.HOTween.LoopType.Yoyo;
 		BtnHint_seq.Play ();
@@ -309,10 +309,10 @@ public class PackageWidgetHandler : ScrollItem
 	{
 		// The start position is saved so the badge can be put back after flying onto the done
 		// marker.
-		OriginPos = objAct_Badge.gameObject.transform.position;
+		OriginPos = objAct_Badge.transform.position;
 		refreshTweenSequence = new Sequence(new SequenceParms());
-		refreshTweenSequence.Insert(0, HOTween.To(objAct_Badge.gameObject.transform, 0.5f,
-			new TweenParms().Prop("position", objDoneParent.gameObject.transform.position)
+		refreshTweenSequence.Insert(0, HOTween.To(objAct_Badge.transform, 0.5f,
+			new TweenParms().Prop("position", objDoneParent.transform.position)
 				.OnComplete(()=>{})
 		));
 
@@ -334,7 +334,7 @@ public class PackageWidgetHandler : ScrollItem
 		isPackageLocked = false;
 		isPackCleared = true;
 
-		objAct_Badge.gameObject.transform.position = OriginPos;
+		objAct_Badge.transform.position = OriginPos;
 		
 		CBUtility.SetActiveOptimizely(objDoingParent,	!isPackageLocked	&&	!isPackCleared);
 		CBUtility.SetActiveOptimizely(objDoneParent,	!isPackageLocked	&&	 isPackCleared);
@@ -377,7 +377,7 @@ public class PackageWidgetHandler : ScrollItem
 
 		// After the unlock the player is sent straight into the saved next level.
 		LocalDataCenter.NextPlayLevel	nextLevel	= LocalDataCenter.nextPlayLevel.Load();
-		PlaySceneHandler.MoveToPlayScene(0,nextLevel.packageName, nextLevel.levelIndex);
+		PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL,nextLevel.packageName, nextLevel.levelIndex);
     }
 
 	
@@ -387,9 +387,9 @@ public class PackageWidgetHandler : ScrollItem
 	{		
 		// Packages in this list never show the new mark.
 		List<string> onetimemarkPackageList = new List<string>(){"Oak", "Spruce", "Pine", "Maple", "Bamboo"};
-		bool A = onetimemarkPackageList.Contains(packageName);
+		bool isOneTimeMarkPackage = onetimemarkPackageList.Contains(packageName);
 
-		if (A)
+		if (isOneTimeMarkPackage)
 			return false;
 		else 
 			return !PlayerPrefsHelper.HasKey(localKey);

@@ -342,10 +342,10 @@ public class PuzzleCtrl : MonoBehaviour
     void initsequence()
     {
         // The world position is saved before the tween moves the box.
-        OriginPos = objRewardBox_Ani.gameObject.transform.position;
+        OriginPos = objRewardBox_Ani.transform.position;
 
         this.GiftBoxSequence = new Sequence(new SequenceParms());
-        GiftBoxSequence.Insert(0, MyTween.To(objRewardBox_Ani.gameObject.transform, 0.4f, new TweenParms()
+        GiftBoxSequence.Insert(0, MyTween.To(objRewardBox_Ani.transform, 0.4f, new TweenParms()
                .Prop("position", objGiftFinalPos.transform.position)
                .OnComplete(() => {
                })
@@ -1027,7 +1027,7 @@ public class PuzzleCtrl : MonoBehaviour
     {
         Vector2 dot1Pos = line.dot1.dotObject.cachedScreenSpacePos;
         Vector2 dot2Pos = line.dot2.dotObject.cachedScreenSpacePos;
-        Vector2 point0Pos = (Vector2)point;
+        Vector2 point0Pos = point;
 
         float lenLine1 = CalcDistanceForCursor(dot2Pos, dot1Pos);
 
@@ -1038,24 +1038,24 @@ public class PuzzleCtrl : MonoBehaviour
             return CalcDistanceForCursor(dot1Pos, point0Pos);
         }
 
-        // ugi is the projection of the point onto the line, measured from dot1. Outside 0..length
+        // projection is the point projected onto the line, measured from dot1. Outside 0..length
         // the point is beyond an end and returns MaxValue, so only perpendicular hits count.
-        float ugi = (point0Pos.x - dot1Pos.x) * (dot2Pos.x - dot1Pos.x) + (point0Pos.y - dot1Pos.y) * (dot2Pos.y - dot1Pos.y);
-        ugi /= lenLine1;
+        float projection = (point0Pos.x - dot1Pos.x) * (dot2Pos.x - dot1Pos.x) + (point0Pos.y - dot1Pos.y) * (dot2Pos.y - dot1Pos.y);
+        projection /= lenLine1;
 
-        if (ugi < 0)
+        if (projection < 0)
         {
             return float.MaxValue;
         }
-        if (ugi > lenLine1)
+        if (projection > lenLine1)
         {
             return float.MaxValue;
         }
 
         // The cross product divided by length is the perpendicular distance. For example, dot1 (0,
         // 0), dot2 (10, 0) and point (5, 3) give 30 / 10 = 3.
-        float neg = -1 * (point0Pos.x - dot1Pos.x) * (dot2Pos.y - dot1Pos.y) + (point0Pos.y - dot1Pos.y) * (dot2Pos.x - dot1Pos.x);
-        return Mathf.Abs(neg / lenLine1);
+        float cross = -1 * (point0Pos.x - dot1Pos.x) * (dot2Pos.y - dot1Pos.y) + (point0Pos.y - dot1Pos.y) * (dot2Pos.x - dot1Pos.x);
+        return Mathf.Abs(cross / lenLine1);
     }
 
     public static Dot FindNearestDot(Board board, Vector3 pos, float limitDist = 100.0f)
@@ -1281,11 +1281,11 @@ public class PuzzleCtrl : MonoBehaviour
 
                 FixedMovDot = dot;
 
-                PlaySceneHandler moveScene = SingletonMonoBehaviour<UGUIRoot>.Instance.GetPlayScene();
-                if (moveScene != null)
+                PlaySceneHandler playScene = SingletonMonoBehaviour<UGUIRoot>.Instance.GetPlayScene();
+                if (playScene != null)
                 {
-                    moveScene.CurPlayMoveTotalCnt++;
-                    moveScene.CurPlayerMoveNeedHintCnt++;
+                    playScene.CurPlayMoveTotalCnt++;
+                    playScene.CurPlayerMoveNeedHintCnt++;
                 }
             }
         });
@@ -1359,7 +1359,7 @@ public class PuzzleCtrl : MonoBehaviour
 
         // The answer is checked after every release, including cancelled and rejected drops. A
         // clear fires handleOnClear before the hint bookkeeping below runs.
-        bool bTemp = ProcessCheckingAnswer();
+        ProcessCheckingAnswer();
 
         if (isFixedDotMov == true)
         {
@@ -1582,10 +1582,10 @@ public class PuzzleCtrl : MonoBehaviour
     {
         // The line count is read once before the loop. The list must not change while it is
         // scanned.
-        int LineStatus = board.allLineList.Count;
+        int lineCount = board.allLineList.Count;
         bool bDupCheck = false;
 
-        for (int i = 0; i < LineStatus; i++)
+        for (int i = 0; i < lineCount; i++)
         {
             if (board.allLineList[i].dot1.Equals(Selectdot) == true)
             {
@@ -1616,8 +1616,8 @@ public class PuzzleCtrl : MonoBehaviour
         {
             // This resets to world origin and hides the box. CoStartGiftBoxAct moves it to
             // objGiftFinalPos again on the next gift level.
-            objRewardBox_Ani.gameObject.transform.position = Vector3.zero;
-            objRewardBox_Ani.gameObject.SetActive(false);
+            objRewardBox_Ani.transform.position = Vector3.zero;
+            objRewardBox_Ani.SetActive(false);
         }
     }
 

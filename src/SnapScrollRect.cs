@@ -92,7 +92,6 @@ public class SnapScrollRect : ScrollRect
             // Shorter drags give more power, and drags of 0.16s or longer give 0. A 0.08s drag
             // with snapMultiplier 1 gives 3.
             float dragTime = Time.time - __dragStartedTime;
-            float dragDistance = __accumulated.magnitude;
 
             float power = 0f;
 

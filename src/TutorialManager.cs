@@ -39,11 +39,11 @@ public class TutorialManager
 		// Level and startStep are always 0, so the tutorial replays from its start. Zone and the
 		// last package and level are passed through unchanged.
 		UGUIRoot.Parameter param = new UGUIRoot.Parameter()
-			.Set("gameMode", (int)GameMode.BASIC_TUTORIAL)
+			.Set("gameMode", GameMode.BASIC_TUTORIAL)
 			.Set("levelData", null)
 			.Set("package", "NewBorn")
-			.Set("level", (int)0)		// basic tutorial의 level index는 항상 0
-			.Set("startStep", (int)0)	// 마지막으로 수행한 스텝이 아닌, 보여줘야 됨!
+			.Set("level", 0)		// basic tutorial의 level index는 항상 0
+			.Set("startStep", 0)	// 마지막으로 수행한 스텝이 아닌, 보여줘야 됨!
 			.Set("zone", zone)
 			.Set( "lastPackageName", lastPackageName )
 			.Set( "lastLevelIndex", lastLevelIndex );
