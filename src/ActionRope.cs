@@ -22,7 +22,6 @@ public class ActionRope : MonoBehaviour
 		_setting =new Setting(7,5,0.5f,-0.5f,0.02f,2);
 		// A length of 7 gives seven nodes; nodes[0] is the anchor the rest hang from.
 		_tentacleData		= new ActionRopeData (7    , 2, 0.5f, 0.2f);
-		Vector2 _testVec = new Vector3( 6f, 1f);
 		LineNode    	  	= new Vector3(0f, 0f ,0f);
 		
 	}
@@ -108,16 +107,12 @@ public class ActionRope : MonoBehaviour
         public void Update(float _radius, float _length, float _friction, float _wind, float _gravity)
 		{
 			int    	index  = 0;
-			int    	i      = 0;
 			float 	nx = 0;
 			float 	ny = 0;
-			float 	d  = 0;
-			float 	px = 0;
-			float 	py = 0;
 			float 	ang  = 0;
 			float 	tx = 0;
 			float 	ty = 0;
-			Node 	n1 = new Node();
+			Node 	n1;
 			Node 	n2 = nodes[0];
 
 			// Multiplies the stored radius by the setting, then spends it in equal steps so it
@@ -125,7 +120,6 @@ public class ActionRope : MonoBehaviour
 			_radius = radius * _radius;
 
 			float amount = _radius / length;
-			i            = 0;
 
 			index = 1;
 			while(index < length)
@@ -164,14 +158,10 @@ public class ActionRope : MonoBehaviour
 				n1.ox = n1.x;
 				n1.oy = n1.y;
 
-				px    = Mathf.Sin(ang + Mathf.PI/2);
-				py    = Mathf.Cos(ang + Mathf.PI/2);
-
 				radius -= amount;
 
 				n2 = n1;
 				index++;
-				i++;
 			}
 		}
 	}

@@ -117,8 +117,6 @@ public class DailyPuzzle
     /// </summary>
     private int GetTodaysLevelIndex(int difficulty, bool retry)
     {
-        int index = 0;
-
         // 난수의 초기화 시드 (시간에 상관없이 난이도마다 일정한 시드값)
         int seed = difficulty;
 
@@ -137,16 +135,14 @@ public class DailyPuzzle
         numberList = this.ShuppleList<int>(random, numberList);
 
         // 오늘 날짜에 해당하는 레벨
-        int time = DateTime.Today.DayOfYear - 1;
+        int dayIndex = DateTime.Today.DayOfYear - 1;
         // The retry looks half a year ahead. Example: day 10 gives slot 193.
         if (retry)
         {
-            time = (time + 183) % 366;
+            dayIndex = (dayIndex + 183) % 366;
         }
 
-        index = numberList[time];
-
-        return index;
+        return numberList[dayIndex];
     }
 
     /// <summary>
@@ -186,8 +182,7 @@ public class DailyPuzzle
         string key = string.Format("dailypuzzle.clearstatus.{0}.{1}", difficulty, today);
         if (PlayerPrefsHelper.HasKey(key) == false)
         {
-            int initValue = this.IsUnlocked(difficulty) ? 0 : 1;
-            return initValue;
+            return this.IsUnlocked(difficulty) ? 0 : 1;
         }
 
         return PlayerPrefsHelper.intValue[key];

@@ -38,15 +38,15 @@ public class DayRewardItem : CachedMonoBehaviour
 	/// <summary>
 	/// Shows only the day label, blank and without animation, until Set fills it in.
 	/// </summary>
-	public void Preview(int index)
+	public void Preview(int day)
 	{
 		rewardAnimator.enabled = false;
 		lblHintCount.text = string.Empty;
-		lblDay.text = $"Day {index}";
+		lblDay.text = $"Day {day}";
 		CBUtility.SetActiveOptimizely(ObjCached, true);
 	}
 
-	public void Set(int index, ItemType itemType, string itemKey, int hintCount)
+	public void Set(int day, ItemType itemType, string itemKey, int hintCount)
 	{
 		CBUtility.SetActiveOptimizely(ObjCached, true);
 		lblHintCount.text = hintCount.ToString();

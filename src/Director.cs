@@ -118,14 +118,14 @@ public class Director : UGUIDirector<Director>
 
     private void ProcessChangeToFirstScene() 
     {
-        int visited = -1;
+        int today = -1;
 
-        if (!LocalDataCenter.attendance.Visit(out visited))
+        if (!LocalDataCenter.attendance.Visit(out today))
         {
             Debug.Log("SevenDayRewardPopupHandler.Attendance.Visit:false");
         }
 
-        LocalDataCenter.attendance.willBeReceived = visited;
+        LocalDataCenter.attendance.willBeReceived = today;
         BMSoundHelper.StopBGMAll(true);
         BMSoundHelper.PlayBGM("1_mainscene");
 

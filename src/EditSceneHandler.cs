@@ -173,12 +173,12 @@ public class EditSceneHandler : UGUIScene
         // Measured from the cursor's drag start line and focused dot as they are when the step is
         // reported.
         float dis = PuzzleCtrl.CalcMoveDistance(editCtrl.cursor.dragStartedLine, editCtrl.cursor.focusedDot);
-        float space = PuzzleCtrl.CalcMoveArea(editCtrl.cursor.dragStartedLine, editCtrl.cursor.focusedDot);
+        float area = PuzzleCtrl.CalcMoveArea(editCtrl.cursor.dragStartedLine, editCtrl.cursor.focusedDot);
 
         editCtrl.editInfo.sumOfDistance += dis;
-        editCtrl.editInfo.sumOfArea += space;
+        editCtrl.editInfo.sumOfArea += area;
 
         editCtrl.editInfo.distanceStack.Push(dis);
-        editCtrl.editInfo.areaStack.Push(space);
+        editCtrl.editInfo.areaStack.Push(area);
     }
 }

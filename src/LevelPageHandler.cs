@@ -36,7 +36,7 @@ public class LevelPageHandler : ScrollItem
 	{
 		LevelSceneHandler sceneHandler = GetComponentInParent<LevelSceneHandler>();
 		var levelList = sceneHandler.GetLevelPage(page);
-		int lastLevelIndex = sceneHandler.GetPackageCount() - 1;
+		int lastLevelIndex = sceneHandler.GetLevelCount() - 1;
 		for (int i = 0; i < tfmLevelWidgetParent.childCount; i++)
 		{
 			Transform tfmWidget = tfmLevelWidgetParent.GetChild(i);

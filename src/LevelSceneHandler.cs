@@ -55,8 +55,7 @@ public class LevelSceneHandler : UGUIScene
         var pageArray = GetComponentsInChildren<LevelPageHandler>(true);
         var pageFound = System.Array.Find(pageArray, (LevelPageHandler page) =>
         {
-            bool valueTrue = true;
-            return page.gameObject.activeSelf == valueTrue;
+            return page.gameObject.activeSelf;
         });
 
         var tfmChild0 = pageFound.tfmLevelWidgetParent.GetChild(0);
@@ -99,12 +98,12 @@ public class LevelSceneHandler : UGUIScene
                 return;
             }
 
-            PlaySceneHandler.MoveToPlayScene(0, __currentPackageName, levelIndex);
+            PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL, __currentPackageName, levelIndex);
             return;
         }
 
 
-        PlaySceneHandler.MoveToPlayScene(0, __currentPackageName, levelIndex);
+        PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL, __currentPackageName, levelIndex);
     }
 
     public override void DoDataExchange()
@@ -194,9 +193,9 @@ public class LevelSceneHandler : UGUIScene
         {
             // Removes the last child of the group, which assumes the group holds only the listed
             // toggles in the same order.
-            var index = toggleGroup.transform.childCount;
-            var tog = toggleGroup.transform.GetChild(index - 1).GetComponent<Toggle>();
-            toggleList.RemoveAt(index - 1);
+            var childCount = toggleGroup.transform.childCount;
+            var tog = toggleGroup.transform.GetChild(childCount - 1).GetComponent<Toggle>();
+            toggleList.RemoveAt(childCount - 1);
             DestroyImmediate(tog.gameObject);
         }
 
@@ -210,7 +209,7 @@ public class LevelSceneHandler : UGUIScene
         CBUtility.SetActiveOptimizely(objRightArrow, page < total - 1);
     }
 
-    public int GetPackageCount()
+    public int GetLevelCount()
     {
         return CurrentPackage.levelArray.Length;
     }

@@ -191,17 +191,17 @@ public class MainSceneHandler : UGUIScene {
     /// <summary>
     /// True only for level 0 of the tutorial package while it is not yet cleared.
     /// </summary>
-    bool isTutorialPlay(int selectLevel, string __currentPackageName)
+    bool isTutorialPlay(int selectLevel, string packageName)
     {
         // 튜토리얼 패키지 체크
         bool isTutorialPlay = false;
-        if (__currentPackageName == "NewBorn" || __currentPackageName == "New Born")
+        if (packageName == "NewBorn" || packageName == "New Born")
         {
             isTutorialPlay = true;
         }
         if (isTutorialPlay && selectLevel == 0)
         {
-            Data.Level level = DataContainer<Data.Root>.Data.FindLevel(__currentPackageName, selectLevel);
+            Data.Level level = DataContainer<Data.Root>.Data.FindLevel(packageName, selectLevel);
 
             // 튜토리얼 레벨은 한번 도전으로 클리어 후 이동.
             if (!level.record.isCleared)
@@ -230,7 +230,7 @@ public class MainSceneHandler : UGUIScene {
         // 튜토리얼 체크
         if (isTutorialPlay(nextLevel.levelIndex, nextLevel.packageName) == false)
         { // 튜토리얼 아니면
-            PlaySceneHandler.MoveToPlayScene(0, nextLevel.packageName, nextLevel.levelIndex);
+            PlaySceneHandler.MoveToPlayScene(GameMode.MODE_NORMAL, nextLevel.packageName, nextLevel.levelIndex);
         }
         else
         { // 튜토리얼

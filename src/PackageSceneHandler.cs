@@ -197,19 +197,16 @@ public class PackageSceneHandler : UGUIScene
 	}
 	public void HandleOnClickShowRightArrow()
 	{
-		int				totalPageCount = DataContainer<Root>.Data.GetPackagePageCount();
 		scrollRoot.infiniteScroll.PageMoveIndex++;
 		scrollRoot.infiniteScroll.isPageMove =  true;
 	}
 	public void HandleOnClickShowLeftArrow()
 	{
-		int				totalPageCount = DataContainer<Root>.Data.GetPackagePageCount();
 		scrollRoot.infiniteScroll.PageMoveIndex--;
 		scrollRoot.infiniteScroll.isPageMove =  true;
 	}
 	public void ChangedPage(int pageindex)
 	{
-		int				totalPageCount = DataContainer<Root>.Data.GetPackagePageCount();
 		scrollRoot.infiniteScroll.PageMoveIndex= pageindex;
 		scrollRoot.infiniteScroll.isPageMove =  true;
 	}

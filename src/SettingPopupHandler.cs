@@ -44,7 +44,7 @@ public class SettingPopupHandler : UGUIPopup
     {
         // Set reads only the saved option record, so it can run before the parameters are copied.
         this.Set();
-        this.playSceneGameMode = (!enterParameter.HasKey("playSceneGameMode")) ? 0 : (int)enterParameter["playSceneGameMode"];
+        this.playSceneGameMode = (!enterParameter.HasKey("playSceneGameMode")) ? GameMode.MODE_NORMAL : (int)enterParameter["playSceneGameMode"];
         this.isPlayScene = (bool)enterParameter["isPlayScene"];
         this.__lastPlayPackageName = (!enterParameter.HasKey("lastPlayPackageName")) ? string.Empty : enterParameter["lastPlayPackageName"].ToString();
         this.__lastPlayLevelIndex = (!enterParameter.HasKey("lastPlayLevelIndex")) ? 0 : (int)enterParameter["lastPlayLevelIndex"];
@@ -150,7 +150,7 @@ public class SettingPopupHandler : UGUIPopup
                string tutorialName = (this.isPlayScene == true) ? "playscene" : "mainscene";
 
                // NOTE: 플레이 모드가 daily면 메인신 튜토리얼로 진행한다.
-               if (this.playSceneGameMode == 1)
+               if (this.playSceneGameMode == GameMode.MODE_DAILY_PUZZLE)
                {
                    tutorialName = "mainscene";
                }

@@ -25,12 +25,12 @@ public class SevenDayRewardPopupHandler : UGUIPopup
 		List<bool> list = new List<bool>();
 		int willBeReceived = LocalDataCenter.attendance.willBeReceived;
 		LocalDataCenter.attendance.willBeReceived = -1;
-		for (int i = 1; i <= 7; i++)
+		for (int i = 1; i <= REWARD_DAY_COUNT; i++)
 		{
 			// Days are 1-based here, but the list is indexed from 0.
 			list.Add(LocalDataCenter.attendance.HasRecivedReward(i));
 		}
-		if (willBeReceived < 1 || willBeReceived > 7)
+		if (willBeReceived < 1 || willBeReceived > REWARD_DAY_COUNT)
 		{
 			PriveLio.Diagnostics.Debugger.Log("SevenDayRewardPopupHandler.Attendance.InvalidToday : " + willBeReceived);
 			return false;
@@ -69,7 +69,7 @@ public class SevenDayRewardPopupHandler : UGUIPopup
 	{
 		base.OnPreEnterView(enterParameter);
 		Initialize();
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < REWARD_DAY_COUNT; i++)
 		{
 			objItemList[i].Preview(i + 1);
 		}
@@ -118,7 +118,7 @@ public class SevenDayRewardPopupHandler : UGUIPopup
 	/// </summary>
 	public void Set(List<bool> rewardedList, int today)
 	{
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < REWARD_DAY_COUNT; i++)
 		{
 			DayRewardItem.ItemType itemType = DayRewardItem.ItemType.NONE;
 			if (i == today)
@@ -165,9 +165,9 @@ public class SevenDayRewardPopupHandler : UGUIPopup
 	public override void OnShowAnim()
 	{
 		List<bool> rewardedList = _storedOpenParameter["rewarded"] as List<bool>;
-		int num = (int)_storedOpenParameter["today"];
-		ProcessReceive(num);
-		Set(rewardedList, num);
+		int today = (int)_storedOpenParameter["today"];
+		ProcessReceive(today);
+		Set(rewardedList, today);
 	}
 
 	public override void OnHideAnim()
