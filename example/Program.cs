@@ -210,7 +210,7 @@ public static class Program
 		if (puzzle == null || puzzle.board.dotArray == null) { Console.WriteLine("no board"); return; }
 		Vector2 start = DotOnScreen(puzzle, from), end = DotOnScreen(puzzle, to);
 		var data = new PointerEventData(null) { position = start };
-		((IPointerDownHandler)puzzle.eventTrigger).OnPointerDown(data);
+		puzzle.eventTrigger.OnPointerDown(data);
 		Wait(FrameTime);
 		const int steps = 4;
 		for (int i = 1; i <= steps; i++)
@@ -218,10 +218,10 @@ public static class Program
 			Vector2 next = Vector2.Lerp(start, end, i / (float)steps);
 			data.delta = next - data.position;
 			data.position = next;
-			((IDragHandler)puzzle.eventTrigger).OnDrag(data);
+			puzzle.eventTrigger.OnDrag(data);
 			Wait(FrameTime);
 		}
-		((IPointerUpHandler)puzzle.eventTrigger).OnPointerUp(data);
+		puzzle.eventTrigger.OnPointerUp(data);
 		Wait(FrameTime);
 	}
 

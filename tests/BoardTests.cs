@@ -64,7 +64,7 @@ public class BoardTests
 		Board board = Load(World.Level(3, 3, new[] { new[] { 0, 1 }, new[] { 4, 6 } }));
 		Line dragged = board.FindLine(0, 0, 1, 0);
 
-		bool done = board.Step(dragged, board[2, 2], out List<Line> removed, out List<Line> created, out CommandData command, out BehaviourData behaviour);
+		bool done = board.Step(dragged, board[2, 2], out List<Line> removed, out List<Line> created, out _, out _);
 
 		Assert.True(done);
 		Assert.Equal("0,0-1,1 0,2-1,1 1,0-2,2 1,1-2,2", Lines(board.allLineList));

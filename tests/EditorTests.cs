@@ -102,7 +102,7 @@ public class EditorTests
 		Data.Level level = Toddler(1).Copy();
 		level.DothintDataArray = null;
 
-		Data.Level hinted = edit.editCtrl.CalculateInitialPoint(level, 10, out int stepCount);
+		Data.Level hinted = edit.editCtrl.CalculateInitialPoint(level, 10, out _);
 
 		Assert.Equal("0>4 2>1", Moves(hinted));
 		Assert.Equal(Moves(Toddler(1)), Moves(hinted));
@@ -113,22 +113,22 @@ public class EditorTests
 	public void CalculateInitialPointKeepsGivenHintsAndSendsASwapOfTwoEndsThroughAFreeDot()
 	{
 		EditSceneHandler edit = LevelEditor(1);
-		Assert.Equal(Moves(Toddler(0)), Moves(edit.editCtrl.CalculateInitialPoint(Toddler(0), 10, out int given)));
+		Assert.Equal(Moves(Toddler(0)), Moves(edit.editCtrl.CalculateInitialPoint(Toddler(0), 10, out _)));
 
 		// On 3x3: 0-2 and 6-8 swap their ends 0 and 6; 3-5 stays, so dot 1 is the first free dot.
 		Data.Level swap = World.Level(3, 3, new[] { new[] { 0, 2 }, new[] { 6, 8 }, new[] { 3, 5 } },
 			new[] { new[] { 6, 2 }, new[] { 0, 8 }, new[] { 3, 5 } });
 
-		Assert.Equal("6>1 0>6 1>0", Moves(edit.editCtrl.CalculateInitialPoint(swap, 10, out int swapped)));
+		Assert.Equal("6>1 0>6 1>0", Moves(edit.editCtrl.CalculateInitialPoint(swap, 10, out _)));
 
 		// On 2 wide and 3 high: 0-1 and 4-5 swap their ends 0 and 4; the first row is taken, so dot 2 is free.
 		Data.Level tall = World.Level(2, 3, new[] { new[] { 0, 1 }, new[] { 4, 5 } }, new[] { new[] { 4, 1 }, new[] { 0, 5 } });
-		Assert.Equal("4>2 0>4 2>0", Moves(edit.editCtrl.CalculateInitialPoint(tall, 10, out int tallSwapped)));
+		Assert.Equal("4>2 0>4 2>0", Moves(edit.editCtrl.CalculateInitialPoint(tall, 10, out _)));
 
 		// A chain 0>1, 1>2, 2>5 (onto the end of 3-5) is played from its far end, each move once its target is left.
 		Data.Level chain = World.Level(3, 3, new[] { new[] { 0, 6 }, new[] { 1, 7 }, new[] { 2, 8 }, new[] { 3, 5 } },
 			new[] { new[] { 1, 6 }, new[] { 2, 7 }, new[] { 5, 8 }, new[] { 3, 5 } });
-		Assert.Equal("2>5 1>2 0>1", Moves(edit.editCtrl.CalculateInitialPoint(chain, 10, out int chained)));
+		Assert.Equal("2>5 1>2 0>1", Moves(edit.editCtrl.CalculateInitialPoint(chain, 10, out _)));
 	}
 
 	#endregion

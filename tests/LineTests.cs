@@ -27,9 +27,9 @@ public class LineTests
 	[InlineData(0, 0, 2, 0, 0, 1, 2, 1, false)]  // parallel
 	[InlineData(0, 0, 1, 0, 2, 0, 3, 0, false)]  // same line, apart
 	[InlineData(0, 0, 1, 1, 3, 0, 3, 2, false)]  // apart, not parallel
-	public void IsAcrossOrContains(int a, int b, int c, int d, int e, int f, int g, int h, bool expected)
+	public void IsAcrossOrContains(int x1, int y1, int x2, int y2, int x3, int y3, int x4, int y4, bool expected)
 	{
-		Assert.Equal(expected, Line.IsAcrossOrContains(L(a, b, c, d), L(e, f, g, h)));
-		Assert.Equal(expected, L(e, f, g, h).IsAcrossOrContains(Grid, L(a, b, c, d)));
+		Assert.Equal(expected, Line.IsAcrossOrContains(L(x1, y1, x2, y2), L(x3, y3, x4, y4)));
+		Assert.Equal(expected, L(x3, y3, x4, y4).IsAcrossOrContains(Grid, L(x1, y1, x2, y2)));
 	}
 }

@@ -46,12 +46,12 @@ public class PlayTests
 
 		// A finger from dot (1,3) let go between four dots, half a cell from each.
 		Vector3 start = DotAt(play, 1, 3), between = (DotAt(play, 1, 1) + DotAt(play, 2, 2)) / 2;
-		var trigger = (IPointerDownHandler)play.puzzleCtrl.eventTrigger;
+		PuzzleEventTrigger trigger = play.puzzleCtrl.eventTrigger;
 		var data = new PointerEventData(null) { position = start + new Vector3(1, 0, 0) };
 		trigger.OnPointerDown(data);
 		data.position = between;
-		((IDragHandler)trigger).OnDrag(data);
-		((IPointerUpHandler)trigger).OnPointerUp(data);
+		trigger.OnDrag(data);
+		trigger.OnPointerUp(data);
 
 		Assert.Contains("lines: 1,3-3,3 0,0-1,1", World.Run("wait 0.1", "show"));
 	}
